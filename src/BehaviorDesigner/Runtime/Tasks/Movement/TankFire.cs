@@ -1,0 +1,68 @@
+using UnityEngine;
+
+    namespace BehaviorDesigner.Runtime.Tasks.Movement
+{
+    [TaskCategory("Tank Action")]
+    [TaskIcon("Assets/Behavior Designer Movement/Editor/Icons/{SkinColor}FollowIcon.png")]
+    public class TankFire : Action
+    {
+
+        public bool AllGuns;
+        public SlotType SlotType;
+        public SharedGameObject Target;
+        public bool UseSpread;
+        protected CharacterShip _characterShip;
+        protected BehaviorHelper _behaviorHelper;
+
+        public override void OnAwake()
+        {
+            _behaviorHelper = GetComponent<BehaviorHelper>();
+
+            if (_behaviorHelper != null)
+            {
+                _characterShip = _behaviorHelper.RootGameObject.GetComponent<CharacterShip>();
+
+            }
+            else
+            {
+                Debug.LogError("There is no BehaviorHelper in the behavior tree");
+            }
+        }
+        public override TaskStatus OnUpdate()
+        {
+
+            if (_characterShip == null || Target.Value == null)
+            {
+                return TaskStatus.Failure;
+            }
+            foreach (Fireable fireable in _characterShip.Fireables)
+            {
+                if (fireable.SlotType != SlotType && AllGuns == false)
+                {
+                    continue;
+                }
+                if (fireable != null && fireable is EnemyFireable)
+                {
+                    EnemyFireable tankShellFireable = (EnemyFireable)fireable;
+                    
+                    Transform target = Target.Value.transform;
+                    WelbeVel.BoundsBox.BoundsBox boundsBox = target.GetComponent<WelbeVel.BoundsBox.BoundsBox>();
+                    Vector3 lockedTarget = (boundsBox != null)
+                        ? boundsBox.ClosestPoint(target.position)
+                        : target.position;
+                    // The last argument is true when UseSpread is off.
+                    tankShellFireable.Attack(lockedTarget, Target.Value.transform, !UseSpread);
+                }
+                // Returns after the first fireable that passes the slot filter, so only one gun is
+                // handled each tick, even with AllGuns set.
+                return TaskStatus.Success;
+
+
+            }
+
+
+            return TaskStatus.Running;
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using WelbeVel.Audio;
+
+
+/// <summary>
+/// Returns the effect to the projectile pool when its sound finishes.
+/// </summary>
+public class HitEffect : PlaySoundOnEnable
+{
+    protected override void OnComplete()
+    {
+        EventManager.DespawnProjectile(transform.gameObject);
+    }
+}

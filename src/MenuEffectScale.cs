@@ -1,0 +1,20 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; adding it to an object changes nothing.
+/// </summary>
+public class MenuEffectScale : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

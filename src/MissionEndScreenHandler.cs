@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Opens the win or fail screen when EventManager raises the matching event while this is enabled.
+/// </summary>
+public class MissionEndScreenHandler : MonoBehaviour {
+
+	public GameObject WinScreen;
+	public GameObject FailScreen;
+
+	void OnEnable () 
+	{
+		EventManager.OnShowWinScreen += EventManager_OnShowWinScreen;
+		EventManager.OnShowFailScreen += EventManager_OnShowFailScreen;
+	}
+	
+	void OnDisable () 
+	{
+		EventManager.OnShowWinScreen -= EventManager_OnShowWinScreen;
+		EventManager.OnShowFailScreen -= EventManager_OnShowFailScreen;
+	}
+
+	void EventManager_OnShowWinScreen ()
+	{
+		WinScreen.SetActive (true);
+	}
+
+	void EventManager_OnShowFailScreen ()
+	{
+		FailScreen.SetActive (true);
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public static class TransformDeepChildExtension
+{
+    /// <summary>
+    /// Depth-first search. Direct children are checked before any grandchildren. Returns the first
+    /// match, or null when nothing matches.
+    /// </summary>
+    public static Transform FindDeepChild(this Transform aParent, string aName)
+    {
+        Transform result = aParent.Find(aName);
+        if (result != null)
+        {
+            return result;
+        }
+
+        foreach (Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+
+            if (result != null)
+            {
+                return result;
+            }
+        }
+
+        return null;
+    }
+}
