@@ -266,10 +266,10 @@ public class Account : WelbeVel.Singleton<Account>
     /// </summary>
     public virtual bool PurchaseItem(int value, CurrencyType currencyType)
     {
-        int amount = currencyType == CurrencyType.RealMoney ? WelbeVel.Singleton<Account>.Instance.HardCurrency : WelbeVel.Singleton<Account>.Instance.SoftCurrency;
+        int amount = currencyType == CurrencyType.HardCurrency ? WelbeVel.Singleton<Account>.Instance.HardCurrency : WelbeVel.Singleton<Account>.Instance.SoftCurrency;
         if (amount - value < 0)
         {
-            if (currencyType == CurrencyType.RealMoney)
+            if (currencyType == CurrencyType.HardCurrency)
             {
                 MenuInfo info = MenuManager.Instance.OpenMenu(ShopMenu, false, true);
                 if (info.MenuRect != null)
@@ -288,7 +288,7 @@ public class Account : WelbeVel.Singleton<Account>
             return false;
         }
 
-        if (currencyType == CurrencyType.RealMoney)
+        if (currencyType == CurrencyType.HardCurrency)
         {
             // The clamp at zero never applies, because the check above already guarantees balance
             // minus value is at least zero.

@@ -84,8 +84,8 @@ public class CanPlayMission : MonoBehaviour
         SetButtonsActive();
         SetButtonsOnClickEvents();
         // This shows the episode holding the highest unlocked mission; for example, 5 unlocked
-        // missions give index 4, which is episode 1.
-        SetEpisode(currentLevel - 1);
+        // missions give mission 5, which is in episode 1.
+        SetEpisode(currentLevel);
 
         // This runs after SetEpisode, so any correction SetDifficultyUnlockedUI made to the
         // difficulty is what gets applied here.
@@ -124,7 +124,7 @@ public class CanPlayMission : MonoBehaviour
             _switchMenu.SetSelection(6);
         }
 
-        SetMission(currentLevel);
+        SetMission(currentLevel - 1);
     }
 
     protected void SetButtonsOnClickEvents()

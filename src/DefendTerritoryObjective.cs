@@ -220,8 +220,7 @@ public class DefendTerritoryObjective : MonoBehaviour
             {
                 currentWeight -= spawnedEnemyData[i].EnemyWeight;
                 spawnedEnemyData.RemoveAt(i);
-                // The spacing check always uses SPAWN_RATE_EASY rather than enemySpawnRate.
-                if (Time.time - lastSpawnTime > SPAWN_RATE_EASY)
+                if (Time.time - lastSpawnTime > enemySpawnRate)
                 {
                     lastSpawnTime = Time.time;
                 }
@@ -296,7 +295,7 @@ public class DefendTerritoryObjective : MonoBehaviour
     {
         if (defendComplete) return;
         if (currentWeight >= MaxWeight) return;
-        if (Time.time - lastSpawnTime < SPAWN_RATE_EASY) return;
+        if (Time.time - lastSpawnTime < enemySpawnRate) return;
 
         int currentHighestWeight = 0;
         List<int> acceptableEnemyIndexes = new List<int>(0);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.Effects;
-using WelbeVel.UX;
 using DG.Tweening;
 
 public class DestroyFxHealth : Health

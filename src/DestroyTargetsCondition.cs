@@ -199,20 +199,11 @@ public class DestroyTargetsCondition : ObjectiveCondition
 
         if (useSeperateRequiredTargets)
         {
-            string s = string.Empty;
-
-            // Only the first group's description is used. Without one it falls back to the
-            // localized default.
-            if (destructibles[0].Description == string.Empty)
+            for (int i = 0; i < destructibles.Length; i++)
             {
-                s = I2.Loc.ScriptLocalization.Get("Objectives/Destroy Enemies") + " ";
+                // One line per group: its description, or the localized default without one.
+                str.Add(destructibles[i].Description == string.Empty ? I2.Loc.ScriptLocalization.Get("Objectives/Destroy Enemies") + " " : destructibles[i].Description + " ");
             }
-            else
-            {
-                s = destructibles[0].Description + " ";
-            }
-
-            str.Add(s);
         }
         else
         {

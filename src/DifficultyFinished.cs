@@ -1,6 +1,5 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks.Unity.Math;
 using UnityEngine.UI;
 
 public class DifficultyFinished : MonoBehaviour

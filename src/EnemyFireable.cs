@@ -86,9 +86,8 @@ public class EnemyFireable : Fireable
     void FireCommand(Transform target)
     {
         Vector3 projectedLocation = target.CompareTag("Player") ? GetProjectedPosition(this.difficulty) : target.position;
-        // Fires at the cached projectedPosition whenever it is non-zero, even when the target is
-        // not the player.
-        OnFireCommand(this.projectedPosition!= Vector3.zero ? this.projectedPosition : target.position);
+        // A zero prediction (none made yet) falls back to the target's own position.
+        OnFireCommand(projectedLocation != Vector3.zero ? projectedLocation : target.position);
     }
 
     Vector3 GetProjectedPosition(DifficultyType type)

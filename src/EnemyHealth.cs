@@ -1,10 +1,7 @@
 using UnityEngine;
 using WelbeVel.Effects;
-using WelbeVel.Scenes;
-using WelbeVel.UX;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using FmodAudio;
 
 public class EnemyHealth : DestroyFxHealth
 {

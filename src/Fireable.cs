@@ -2,8 +2,6 @@ using UnityEngine;
 using WelbeVel.Audio;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using WelbeVel.UX;
-using WelbeVel.Scenes;
 
 public class Fireable : MonoBehaviour
 {

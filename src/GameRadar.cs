@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WelbeVel.Fundamentals;
 
 /// <summary>
 /// Minimap radar driven by game events: the player registration starts updates, other registrations

@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelbeVel.Utility.GenericBehavior;
 
 public class GroundDeath : Death 
 {

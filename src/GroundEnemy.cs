@@ -1,5 +1,4 @@
 using UnityEngine;
-using WelbeVel.Events;
 
 public class GroundEnemy : CharacterShip 
 {

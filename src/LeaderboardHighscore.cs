@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using WelbeVel;
-using WelbeVel.DatabaseStructs;
 
 
 /// <summary>

@@ -364,7 +364,7 @@ public class LevelManager : MonoBehaviour {
         }
         else if (campaign == 7)
         {
-            return new int[7] {36, 37, 38,  LevelManager.LastLevelIndex, 40, 41, LevelManager.LastLevelIndex};
+            return new int[7] {36, 37, 38,  LevelManager.LastLevelIndex, 40, 41, 42};
         }
 
         Debug.LogError("No campaign levels could be found");

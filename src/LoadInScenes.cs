@@ -303,7 +303,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
         // screen.
         if(Singleton<Account>.Instance.CanShowAd)
         {
-            LoadingScreen.Instance.LoadFake();
+            LoadingScreen.Instance.LoadFake(true);
         }
         else
         {
@@ -321,7 +321,7 @@ public class LoadInScenes : Singleton<LoadInScenes>
             yield return null;
         }
         CanStartGame = true;
-        LoadingScreen.Instance.LoadingReady();
+        LoadingScreen.Instance.LoadingReady(true);
     }
 
     public void StartGame()

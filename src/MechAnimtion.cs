@@ -220,7 +220,7 @@ public class MechAnimtion : MonoBehaviour
             }
             else if (dir > 90f)
             {
-                dir = Mathf.Repeat(dir - 180f, -180f);
+                dir = dir - 180f;
             }
             // Ships with a special rotation point turn their body in MechPlayerInput, so the legs
             // are left alone.

@@ -52,20 +52,12 @@ public class MissionFinishEvents : MonoBehaviour
 
 	public void MissionCompleteAnimationFinished()
 	{
-		// Local objects are switched before the global events fire; this handler is also
-		// subscribed to EventManager.OnMissionComplete, so raising it runs the switching a second
-		// time.
-		EventManager_OnMissionComplete();
 		EventManager.MissionComplete();
 		EventManager.ShowWinScreen();
 	}
 
 	public void MissionFailAnimationFinished()
 	{
-		// The same order as on completion: local switch first, and the subscribed handler runs
-		// again when MissionFail is raised.
-		EventManager_OnMissionFail();
-		
 		EventManager.MissionFail();
 		EventManager.ShowFailScreen();
 	}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using AdvancedCoroutines;
 
 /// <summary>
 /// Shell that follows the shape of a DOTweenPath authored for a reference distance, rescaled to the

@@ -48,7 +48,7 @@ public class Player : PlayerShip
         var fireable = GetComponents<SpecialFireable>();
         for (int i = 0; i < fireable.Length; i++)
         {
-            fireable[i].InitializeSpecial(setVehicleStats.GetPrimaryDamage());
+            fireable[i].InitializeSpecial(setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun))));
         }
 
         if (flagSpawner != null && flagSpawner.flag != null) flag = flagSpawner.flag.gameObject;
@@ -191,12 +191,12 @@ public class Player : PlayerShip
         switch (item)
         {
             case SpecialType.Torpedo:
-                return setVehicleStats.GetPrimaryDamage();
+                return setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun)));
             case SpecialType.Missile:
             case SpecialType.Airstrike:
                 return 600;
             case SpecialType.Flamethrower:
-                return  setVehicleStats.GetPrimaryDamage()*3;
+                return  setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun)))*3;
         }
 
         return 0;

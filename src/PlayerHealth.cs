@@ -86,7 +86,7 @@ public class PlayerHealth : DestroyFxHealth
 		// Runs after the kill event and effects, so listeners see the player already dead.
 		if (destroyed != null)
 		{
-			destroyed();
+			destroyed.Invoke();
 		}
 	}
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using WelbeVel.Fundamentals;
 
 /// <summary>
 /// Base minimap: each Blip ties a world transform to a UI image placed relative to the player in

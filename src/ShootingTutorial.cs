@@ -72,13 +72,12 @@ public class ShootingTutorial : UIPageSequence
         }, true);
 
 
-        // Only reached when both lookups above failed; playerHealth is assigned here only, so the
-        // half-health logic needs this branch.
+        // Only reached when both lookups above failed.
         if (!player)
         {          
             player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();          
-            playerHealth = player.GetComponent<Health>();
         }
+        playerHealth = player.GetComponent<Health>();
 
 
 
@@ -111,14 +110,7 @@ public class ShootingTutorial : UIPageSequence
         int repair = WelbeVel.Singleton<Account>.Instance.SpecialPowerAmounts[SpecialType.Repair];
         if (repair <= 0)
         {
-            // Repair is lent only if Flamethrower was also empty, yet RepairWasEmtpy is set either
-            // way.
-            if (torpedoWasEmpty)
-            {
-                WelbeVel.Singleton<Account>.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
-            }
-
-
+            WelbeVel.Singleton<Account>.Instance.SpecialPowerAmounts[SpecialType.Repair] = 1;
             RepairWasEmtpy = true;
         }
         else

@@ -103,10 +103,10 @@ public class TrackMovement : MonoBehaviour
 					// gives 0.25, so a ScrollSpeed of 1 moves 0.25 per second.
 					float percent = Mathf.InverseLerp(0, controller.maxSpeedForward, controller.speed);
 					float distanceOnSec = ScrollSpeed * Time.deltaTime * percent;
-					leftOffset += distanceOnSec * CompensationSpeed;
-					rightOffset += distanceOnSec;
-					RotateWheels(LeftWheels, -1, distanceOnSec * CompensationSpeed);
-					RotateWheels(RightWheels, -1, distanceOnSec);
+					leftOffset -= distanceOnSec * CompensationSpeed;
+					rightOffset -= distanceOnSec;
+					RotateWheels(LeftWheels, 1, distanceOnSec * CompensationSpeed);
+					RotateWheels(RightWheels, 1, distanceOnSec);
 				}
 
 
@@ -152,10 +152,10 @@ public class TrackMovement : MonoBehaviour
 			float percent = Mathf.InverseLerp(0, controller.maxSpeedReverse, Mathf.Abs(controller.speed));
 			float distanceOnSec = ScrollSpeed * Time.deltaTime * percent;
 			
-			leftOffset -= distanceOnSec;
-			RotateWheels(LeftWheels, 1, distanceOnSec);
-			rightOffset -= distanceOnSec;
-			RotateWheels(RightWheels, 1, distanceOnSec);
+			leftOffset += distanceOnSec;
+			RotateWheels(LeftWheels, -1, distanceOnSec);
+			rightOffset += distanceOnSec;
+			RotateWheels(RightWheels, -1, distanceOnSec);
 		}
 
 		// Offsets keep growing without wrapping; the texture repeats, so only the fraction

@@ -15,7 +15,7 @@ public class WaterLichtSource : MonoBehaviour
 		{
 			// This writes to the material asset itself, so every renderer sharing it gets the same
 			// direction.
-			WaterMaterial.SetVector("_WorldLightDir", transform.rotation * Vector3.forward);
+			WaterMaterial.SetVector("_WorldLightDir", LichtSource.rotation * Vector3.forward);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using WelbeVel.IAP.Products;
-using WelbeVel.Fundamentals;
 
 namespace BattleShip.IAP
 {

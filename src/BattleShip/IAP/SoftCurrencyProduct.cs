@@ -1,6 +1,5 @@
 using UnityEngine;
 using WelbeVel.IAP.Products;
-using WelbeVel.Fundamentals;
 
 namespace BattleShip.IAP
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using WelbeVel.IAP.Products;
-using WelbeVel.Fundamentals;
 using WelbeVel.Serialize;
 
 namespace BattleShip.IAP

@@ -7,8 +7,6 @@ using UnityEngine;
 using WelbeVel.Serialize;
 using WelbeVel.Ads;
 using WelbeVel.Analytics;
-using WelbeVel.Exceptions;
-using WelbeVel.Persistence;
 
 namespace WelbeVel.Customization
 {

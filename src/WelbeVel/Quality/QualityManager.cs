@@ -69,9 +69,7 @@ namespace WelbeVel.Quality
 		{
 			// Missing or unreadable data yields defaults of zero for both settings.
 			Instance.qualityData = SerializeToString.XmlDeserializeFromString<QualityData>(PlayerPrefs.GetString("QualityData", string.Empty)) ?? new QualityData();
-			// Writes the stored value straight through without the step mapping the setter uses,
-			// so a stored 2 gives 2, not 4.
-			QualitySettings.antiAliasing = Instance.qualityData.AntiAliasing;
+			AntiAliasing = Instance.qualityData.AntiAliasing;
 			QualitySettings.masterTextureLimit = Instance.qualityData.TextureQuality;
 		}
 

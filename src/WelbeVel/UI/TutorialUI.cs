@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using WelbeVel.UnityTools;
 using WelbeVel.Analytics;
 
 namespace WelbeVel.UI
@@ -55,6 +54,7 @@ namespace WelbeVel.UI
 			if (!_unlocked && enable)
 			{
 				SecurePlayerPrefs.SetInt(this.gameObject.name + "_TutorialUI", 1);
+				_unlocked = true;
 				AnalyticsManager.CreateScreen(this.gameObject.name + " Tutorial finish");
 			}
 			if (enable)

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using WelbeVel.Serialize;
 using WelbeVel.Utility;
-using WelbeVel.Utility.Extentions;
 
 namespace WelbeVel.GamerServices.DailyReward.Model
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using WelbeVel.Utility;
-using WelbeVel.Utility.Extentions;
 
 namespace WelbeVel.GamerServices.DailyReward.Service
 {

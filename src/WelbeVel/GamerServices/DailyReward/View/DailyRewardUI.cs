@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using WelbeVel.Garage;
 using WelbeVel.GamerServices.DailyReward.Model;
+using WelbeVel.Serialize;
 using WelbeVel.UI;
 using WelbeVel.Utility;
 

@@ -1,0 +1,13 @@
+/// <summary>
+/// The ad network an interstitial was loaded from.
+/// </summary>
+public enum AdType
+{
+    None,
+    AdMob,
+    UnityAds,
+    InHouse,
+    FaceBook,
+    PageAd,
+    Hezap
+}

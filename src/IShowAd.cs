@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// An ad shown between scenes; it reports its end through the close or the fail callback.
+/// </summary>
+public interface IShowAd
+{
+    event Action OnFailCallBack;
+    event Action OnCloseCallBack;
+
+    void Show();
+    void Preload();
+    void ClearFailCallBack();
+    void ClearCloseCallBack();
+    void InvokeClose();
+}

@@ -1,0 +1,8 @@
+namespace WelbeVel.Audio
+{
+    public enum SoundType
+    {
+        UI,
+        FX
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelbeVel.GamerServices.DailyReward
+{
+    public enum RewardState
+    {
+        Unlocked,
+        Current,
+        Locked
+    }
+}

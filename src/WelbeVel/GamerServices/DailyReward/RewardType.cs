@@ -1,0 +1,9 @@
+namespace WelbeVel.GamerServices.DailyReward
+{
+    public enum RewardType
+    {
+        Money,
+        Gold,
+        Ship1
+    }
+}

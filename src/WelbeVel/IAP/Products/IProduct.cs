@@ -1,0 +1,10 @@
+namespace WelbeVel.IAP.Products
+{
+    /// <summary>
+    /// Anything that names a store product by its id.
+    /// </summary>
+    public interface IProduct
+    {
+        string ID { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelbeVel.IAP.SpecialOffers
+{
+    public enum ProductOrder
+    {
+        InOrder,
+        Random
+    }
+}

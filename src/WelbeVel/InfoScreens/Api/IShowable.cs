@@ -1,0 +1,9 @@
+namespace WelbeVel.InfoScreens.Api
+{
+    public interface IShowable
+    {
+        bool IsShowing { get; }
+        void Show();
+        void Hide();
+    }
+}

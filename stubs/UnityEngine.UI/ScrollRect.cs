@@ -1,0 +1,64 @@
+// Stand-in for the Unity engine's UI ScrollRect and LayoutElement (engine host, not rebuilt).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    // Keeps the scroll position as normalized values per axis; no layout, content movement or inertia is simulated.
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField] private RectTransform m_Content;
+        [SerializeField] private bool m_Vertical = true;
+        [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        private Vector2 m_NormalizedPosition;
+        private Vector2 m_Velocity;
+
+        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
+        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public Vector2 normalizedPosition
+        {
+            get { return m_NormalizedPosition; }
+            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.x; }
+            set { SetNormalizedPosition(value, 0); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.y; }
+            set { SetNormalizedPosition(value, 1); }
+        }
+
+        private void SetNormalizedPosition(float value, int axis)
+        {
+            Vector2 position = m_NormalizedPosition;
+            if (axis == 0) position.x = value; else position.y = value;
+            if (position == m_NormalizedPosition)
+            {
+                return;
+            }
+            m_NormalizedPosition = position;
+            m_OnValueChanged.Invoke(position);
+        }
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        [SerializeField] private float m_MinWidth = -1f;
+        [SerializeField] private float m_MinHeight = -1f;
+
+        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
+        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
+    }
+}
