@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using WelbeVel.Audio;
 using WelbeVel.IAP;
+using WelbeVel.IAP.UI;
 using WelbeVel.LoadingScreen;
 using WelbeVel.Quality;
 using WelbeVel.UI;
@@ -19,7 +20,7 @@ public static class BootScene
         Add<AudioManager>();
         Add<QualityManager>();
         Add<MenuManager>().Menus.Clear();
-        Add<IAPManager>();
+        Add<IAPManager>().gameObject.AddComponent<IAPMessage>();
         Add<HeyzapHandler>();
         Add<AdsHandler>();
         Add<Account>().ShopMenu = "Shop";

@@ -158,7 +158,7 @@ public class EnemyMechAI : Enemy
             {
                 // Angles over 90 are brought into the backward range, e.g. 120 becomes -60, so the
                 // legs turn the short way while walking backward.
-                targetAngle = Mathf.Repeat(targetAngle - 180f, -180f);
+                targetAngle = targetAngle - 180f;
             }
             
             _smoothLegs = Mathf.Lerp(_smoothLegs, targetAngle, Time.deltaTime * 2);

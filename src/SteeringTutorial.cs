@@ -57,8 +57,7 @@ public class SteeringTutorial : UIPageSequence
                 tempDist += characterController.velocity.magnitude * Time.deltaTime;
             }
             DistanceChecker = Math.Abs(tempDist);
-            // rotationDone is set only in ShowRadar, so Rotation runs and resubscribes every frame
-            // until then.
+            // rotationDone is set only in ShowRadar, so Rotation runs every frame until then.
             if (!rotationDone && DistanceChecker > 30.0f)
             {
                 Rotation();
@@ -80,6 +79,9 @@ public class SteeringTutorial : UIPageSequence
 
     void Rotation()
     {
+        // Taken off first so the handlers stay subscribed once however often this runs.
+        EventManager.OnYAccelerationChanged -= OnTilt;
+        EventManager.OnXAccelerationChanged -= OnTilt;
         EventManager.OnYAccelerationChanged += OnTilt;
 
         EventManager.OnXAccelerationChanged += OnTilt;

@@ -300,7 +300,7 @@ public class UIScroll : MonoBehaviour
             {
                 if (i >= _activeElements.Count)
                 {
-                    GameObject _tempgameObject = _activeElements[i];
+                    GameObject _tempgameObject = Instantiate(ElementPrefab, _scrollRect.content);
                     _activeElements.Add(_tempgameObject);
                 }
             }

@@ -19,6 +19,7 @@ public class HeyzapHandler : MonoBehaviour
     void Awake()
     {
         Instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     void OnDestroy()

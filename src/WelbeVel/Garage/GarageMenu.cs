@@ -12,6 +12,9 @@ namespace WelbeVel.Garage
         [Tooltip("Spawned once per Database ship when Items is left empty.")]
         public GaragePlayer ItemPrefab;
 
+        [Tooltip("Framed on the shown ship's ShopCameraSettings.")]
+        public ShopCamera ShopCamera;
+
         protected override void Awake()
         {
             base.Awake();
@@ -36,10 +39,13 @@ namespace WelbeVel.Garage
                 if (Items[i] != null)
                     Items[i].gameObject.SetActive(i == currentIndex);
             }
+            if (ShopCamera != null && CurrentItem != null && CurrentItem.PlayerShipData != null)
+                ShopCamera.SetCameraSettings(CurrentItem.PlayerShipData.ShopCameraSettings);
+            // Screens take the new item before the Account's change reaches them.
+            base.ItemChanged();
+
             if (CurrentItem != null && CurrentItem.ShipStats != null && CurrentItem.ShipStats.Unlocked)
                 Account.Instance.CurrentShipIndex = currentIndex;
-
-            base.ItemChanged();
         }
 
         /// <summary>
