@@ -264,6 +264,9 @@ namespace UnityEngine
         {
             if (m_Destroyed) return;
             m_DestroyPending = true;
+            // The whole hierarchy is disabled, parent first, before anything of it is destroyed.
+            m_ActiveSelf = false;
+            Wake();
             foreach (Transform child in m_Transform.ChildrenSnapshot()) child.gameObject.DestroyNow();
             List<Component> components = ComponentsSnapshot();
             for (int i = components.Count - 1; i >= 0; i--) components[i].DestroyNow();

@@ -54,12 +54,12 @@ namespace UnityEngine
 
         static bool IsEmptyValueKind(Type t)
         {
-            if (t.IsArray) return true;
+            if (t.IsArray || t == typeof(string)) return true;
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return true;
             return t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null;
         }
 
-        // Gives null lists, arrays and [Serializable] classes a new empty value, as Unity does for a new component or asset.
+        // Gives null strings, lists, arrays and [Serializable] classes a new empty value, as Unity does for a new component or asset.
         internal static void ApplyDefaults(object target) { ApplyDefaults(target, 0); }
 
         static void ApplyDefaults(object target, int depth)
@@ -71,10 +71,10 @@ namespace UnityEngine
                 object value = f.GetValue(target);
                 if (value == null)
                 {
-                    value = f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType);
+                    value = f.FieldType == typeof(string) ? string.Empty : f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType);
                     f.SetValue(target, value);
                 }
-                if (!(value is IList)) ApplyDefaults(value, depth + 1);
+                if (!(value is IList) && !(value is string)) ApplyDefaults(value, depth + 1);
             }
         }
 
