@@ -21,11 +21,6 @@ namespace WelbeVel.Garage
 
         public event Action OnItemChanged;
 
-        public int CurrentIndex
-        {
-            get { return currentIndex; }
-        }
-
         public T CurrentItem
         {
             get { return currentIndex >= 0 && currentIndex < Items.Count ? Items[currentIndex] : null; }
@@ -50,24 +45,6 @@ namespace WelbeVel.Garage
             ItemSelect<T> instance;
             if (!string.IsNullOrEmpty(Key) && instances.TryGetValue(Key, out instance) && instance == this)
                 instances.Remove(Key);
-        }
-
-        public virtual void SelectItem(int index)
-        {
-            if (index < 0 || index >= Items.Count)
-                return;
-            currentIndex = index;
-            ItemChanged();
-        }
-
-        public virtual void Next()
-        {
-            SelectItem(currentIndex + 1 < Items.Count ? currentIndex + 1 : 0);
-        }
-
-        public virtual void Previous()
-        {
-            SelectItem(currentIndex > 0 ? currentIndex - 1 : Items.Count - 1);
         }
 
         protected virtual void ItemChanged()
