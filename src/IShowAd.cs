@@ -9,8 +9,6 @@ public interface IShowAd
     event Action OnCloseCallBack;
 
     void Show();
-    void Preload();
     void ClearFailCallBack();
     void ClearCloseCallBack();
-    void InvokeClose();
 }

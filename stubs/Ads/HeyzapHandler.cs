@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class HeyzapHandler : MonoBehaviour
 {
-    public enum BannerPosition { Top, Bottom }
+    public enum BannerPosition { Top }
 
     public static HeyzapHandler Instance { get; private set; }
 
@@ -14,7 +14,6 @@ public class HeyzapHandler : MonoBehaviour
     public event Action<string> OnRewardedVideoAdShowFailed;
 
     int videoShownFrame = -1;
-    bool bannerShown;
 
     void Awake()
     {
@@ -54,11 +53,9 @@ public class HeyzapHandler : MonoBehaviour
 
     public void ShowBannerAd(BannerPosition position, string tag)
     {
-        bannerShown = true;
     }
 
     public void HideBannerAd()
     {
-        bannerShown = false;
     }
 }

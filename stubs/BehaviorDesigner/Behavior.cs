@@ -26,8 +26,6 @@ namespace BehaviorDesigner.Runtime
         private bool loaded, running, started;
         [NonSerialized]
         private TaskStatus executionStatus = TaskStatus.Inactive;
-        [NonSerialized]
-        private Dictionary<string, System.Action> events = new Dictionary<string, System.Action>();
 
         public Task RootTask
         {
@@ -39,8 +37,6 @@ namespace BehaviorDesigner.Runtime
                 if (wasRunning) EnableBehavior();
             }
         }
-        public bool StartWhenEnabled { get { return startWhenEnabled; } set { startWhenEnabled = value; } }
-        public bool RestartWhenComplete { get { return restartWhenComplete; } set { restartWhenComplete = value; } }
         public TaskStatus ExecutionStatus { get { return executionStatus; } }
 
         /// <summary>
@@ -104,23 +100,11 @@ namespace BehaviorDesigner.Runtime
             if (v != null) v.SetValue(value);
         }
 
-        public void RegisterEvent(string name, System.Action handler)
-        {
-            System.Action current;
-            events.TryGetValue(name, out current);
-            events[name] = current + handler;
-        }
-
-        public void UnregisterEvent(string name, System.Action handler)
-        {
-            System.Action current;
-            if (events.TryGetValue(name, out current)) events[name] = current - handler;
-        }
-
+        /// <summary>
+        /// No task here registers for events, so nothing receives it.
+        /// </summary>
         public void SendEvent(string name)
         {
-            System.Action handler;
-            if (events.TryGetValue(name, out handler) && handler != null) handler();
         }
 
         public void EnableBehavior()
@@ -210,8 +194,6 @@ namespace BehaviorDesigner.Runtime
 
         internal List<SharedVariable> Variables { get { return variables; } }
 
-        public SharedVariable GetVariable(string name) { return TaskRunner.Find(variables, name); }
-
         public void SetVariable(string name, SharedVariable item) { TaskRunner.Set(variables, name, item); }
     }
 
@@ -241,12 +223,6 @@ namespace BehaviorDesigner.Runtime
         public SharedVariable GetVariable(string name) { return TaskRunner.Find(variables, name); }
 
         public void SetVariable(string name, SharedVariable item) { TaskRunner.Set(variables, name, item); }
-
-        public void SetVariableValue(string name, object value)
-        {
-            SharedVariable v = GetVariable(name);
-            if (v != null) v.SetValue(value);
-        }
     }
 
     /// <summary>

@@ -75,11 +75,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         public List<Task> Children { get { return children; } }
 
-        public void AddChild(Task child, int index)
-        {
-            children.Insert(index, child);
-        }
-
         public virtual int CurrentChildIndex() { return 0; }
         public virtual bool CanExecute() { return true; }
         public virtual void OnChildExecuted(TaskStatus childStatus) { }
@@ -91,28 +86,24 @@ namespace BehaviorDesigner.Runtime.Tasks
     [AttributeUsage(AttributeTargets.Class)]
     public class TaskCategoryAttribute : Attribute
     {
-        public readonly string Category;
-        public TaskCategoryAttribute(string category) { Category = category; }
+        public TaskCategoryAttribute(string category) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TaskDescriptionAttribute : Attribute
     {
-        public readonly string Description;
-        public TaskDescriptionAttribute(string description) { Description = description; }
+        public TaskDescriptionAttribute(string description) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TaskIconAttribute : Attribute
     {
-        public readonly string IconPath;
-        public TaskIconAttribute(string iconPath) { IconPath = iconPath; }
+        public TaskIconAttribute(string iconPath) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class HelpURLAttribute : Attribute
     {
-        public readonly string URL;
-        public HelpURLAttribute(string url) { URL = url; }
+        public HelpURLAttribute(string url) { }
     }
 }

@@ -10,9 +10,9 @@ namespace DG.Tweening
             return ShortcutExtensions.Make(null, duration, () => getter(), v => setter(v), endValue, ShortcutExtensions.F);
         }
 
-        public static int KillAll(bool complete = false)
+        public static int KillAll()
         {
-            return TweenManager.KillAll(complete);
+            return TweenManager.KillAll();
         }
     }
 

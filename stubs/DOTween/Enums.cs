@@ -3,7 +3,7 @@ namespace DG.Tweening
 {
     public enum Ease { Unset, Linear, InQuad, OutQuad, OutCubic, InOutQuart, OutBounce }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public enum RotateMode { Fast, FastBeyond360 }
 

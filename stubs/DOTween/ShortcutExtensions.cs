@@ -12,7 +12,7 @@ namespace DG.Tweening
         internal static readonly Func<Vector3, Vector3, float, Vector3> V = (a, b, t) => a + (b - a) * t;
         internal static readonly Func<Color, Color, float, Color> C = (a, b, t) => a + (b - a) * t;
 
-        /// <summary>A tween from the value read at start to end; t is the eased position (past 1 for incremental loops).</summary>
+        /// <summary>A tween from the value read at start to end; t is the eased position.</summary>
         internal static Tweener Make<T>(object target, float duration, Func<T> get, Action<T> set, T end, Func<T, T, float, T> lerp)
         {
             T start = default(T);
@@ -79,13 +79,13 @@ namespace DG.Tweening
         }
 
         /// <summary>Swings the scale towards start + punch and back, vibrato half swings that fade out; ends on the start scale.</summary>
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato)
         {
             Vector3 start = Vector3.zero;
             return new Tweener(duration, target, () => start = target.localScale, t =>
             {
                 float s = t >= 1 ? 0 : Mathf.Sin(t * Math.Max(vibrato, 1) * Mathf.PI) * (1 - t);
-                target.localScale = start + punch * (s < 0 ? s * elasticity : s);
+                target.localScale = start + punch * s;
             }).SetEase(Ease.Linear);
         }
 

@@ -82,7 +82,7 @@ namespace DG.Tweening
             if (loopType == LoopType.Yoyo && loop % 2 == 1)
                 p = 1 - p;
             float e = Evaluate(p);
-            if (apply != null) apply(loopType == LoopType.Incremental ? loop + e : e);
+            if (apply != null) apply(e);
             if (onUpdate != null) onUpdate();
             if (!active)
                 return;
@@ -118,16 +118,10 @@ namespace DG.Tweening
             }
         }
 
-        internal void DoKill(bool complete)
+        internal void DoKill()
         {
             if (!active)
                 return;
-            if (complete && !completed && loops >= 0)
-            {
-                Begin();
-                backwards = false;
-                Goto(FullDuration);
-            }
             active = false;
             playing = false;
         }
@@ -196,15 +190,15 @@ namespace DG.Tweening
 
         static void Reset()
         {
-            KillAll(false);
+            KillAll();
         }
 
-        internal static int KillAll(bool complete)
+        internal static int KillAll()
         {
             Tween[] all = tweens.ToArray();
             tweens.Clear();
             foreach (Tween t in all)
-                t.DoKill(complete);
+                t.DoKill();
             return all.Length;
         }
     }
@@ -234,7 +228,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             t.loops = loops == 0 ? 1 : loops;
             t.loopType = loopType;
@@ -247,7 +241,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
+        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate) where T : Tween
         {
             t.unscaled = isIndependentUpdate;
             return t;
@@ -291,7 +285,7 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false)
         {
             if (t != null)
-                t.DoKill(complete);
+                t.DoKill();
         }
 
         public static bool IsPlaying(this Tween t)
@@ -299,20 +293,14 @@ namespace DG.Tweening
             return t != null && t.active && t.playing;
         }
 
-        public static float Duration(this Tween t, bool includeLoops = true)
+        public static float Duration(this Tween t, bool includeLoops)
         {
-            if (t == null)
-                return 0;
-            return includeLoops ? t.FullDuration : t.duration;
+            return t == null ? 0 : t.FullDuration;
         }
 
-        public static float Elapsed(this Tween t, bool includeLoops = true)
+        public static float Elapsed(this Tween t, bool includeLoops)
         {
-            if (t == null)
-                return 0;
-            if (includeLoops || t.duration <= 0)
-                return t.position;
-            return t.position >= t.FullDuration ? t.duration : t.position % t.duration;
+            return t == null ? 0 : t.position;
         }
     }
 }

@@ -4,14 +4,14 @@ using GooglePlayGames.BasicApi;
 
 namespace GooglePlayGames
 {
-    /// <summary>No service is reached: every leaderboard load answers NotAuthorized with an empty score.</summary>
+    /// <summary>No service is reached: every leaderboard load answers an empty score.</summary>
     public class PlayGamesPlatform
     {
         public static readonly PlayGamesPlatform Instance = new PlayGamesPlatform();
 
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
-            callback(new LeaderboardScoreData(ResponseStatus.NotAuthorized));
+            callback(new LeaderboardScoreData());
         }
     }
 
@@ -24,23 +24,14 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum LeaderboardStart { TopScores, PlayerCentered }
+    public enum LeaderboardStart { PlayerCentered }
 
     public enum LeaderboardCollection { Public, Social }
 
-    public enum LeaderboardTimeSpan { Daily, Weekly, AllTime }
-
-    public enum ResponseStatus { Success, NotAuthorized }
+    public enum LeaderboardTimeSpan { AllTime }
 
     public class LeaderboardScoreData
     {
-        public LeaderboardScoreData(ResponseStatus status)
-        {
-            Status = status;
-        }
-
-        public ResponseStatus Status { get; private set; }
-        public bool Valid { get { return Status == ResponseStatus.Success; } }
         /// <summary>The signed-in player's score; empty (rank 0) when nothing was loaded.</summary>
         public PlayGamesScore PlayerScore { get; } = new PlayGamesScore();
     }

@@ -54,13 +54,9 @@ namespace PathologicalGames
             PoolManager.Pools.Add(this);
         }
 
-        public Transform Spawn(GameObject prefab)
+        public Transform Spawn(GameObject prefabObject)
         {
-            return Spawn(prefab.transform);
-        }
-
-        public Transform Spawn(Transform prefab)
-        {
+            Transform prefab = prefabObject.transform;
             List<Transform> list;
             if (!instances.TryGetValue(prefab, out list))
                 instances[prefab] = list = new List<Transform>();

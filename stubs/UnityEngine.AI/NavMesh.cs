@@ -3,19 +3,16 @@ namespace UnityEngine.AI
 {
     public struct NavMeshHit
     {
-        public Vector3 position { get; set; }
-        public float distance { get; set; }
-        public bool hit { get; set; }
     }
 
     public static class NavMesh
     {
         public const int AllAreas = -1;
 
-        // Every point is on the mesh, so the nearest point is the point itself.
+        // Every point is on the mesh.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = true };
+            hit = new NavMeshHit();
             return true;
         }
     }
@@ -28,18 +25,16 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float stoppingDistance { get; set; }
-        public float height { get; set; } = 2f;
+        public float height { get; } = 2f;
         public int avoidancePriority { get; set; } = 50;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
 
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-        public bool hasPath { get { return m_HasPath; } }
         public bool pathPending { get { return false; } }
 
-        public Vector3 destination { get { return m_Destination; } set { SetDestination(value); } }
+        public Vector3 destination { get { return m_Destination; } }
 
         public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
@@ -49,7 +44,7 @@ namespace UnityEngine.AI
             {
                 if (!m_HasPath || isStopped) return Vector3.zero;
                 Vector3 to = m_Destination - transform.position;
-                return to.magnitude > stoppingDistance ? to.normalized * speed : Vector3.zero;
+                return to.magnitude > 0f ? to.normalized * speed : Vector3.zero;
             }
         }
 
@@ -69,8 +64,8 @@ namespace UnityEngine.AI
         {
             float dt = Time.deltaTime;
             Vector3 step = desiredVelocity * dt;
-            float room = remainingDistance - stoppingDistance;
-            if (step.magnitude > room) step = step.normalized * Mathf.Max(room, 0f);
+            float room = remainingDistance;
+            if (step.magnitude > room) step = step.normalized * room;
             velocity = dt > 0f ? step / dt : Vector3.zero;
             if (step == Vector3.zero) return;
             transform.position += step;

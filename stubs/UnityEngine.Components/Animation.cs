@@ -1,17 +1,15 @@
-// Stand-in for the Unity engine's Animator: it keeps its parameters, no clips are played (engine host, not rebuilt).
+// Stand-in for the Unity engine's Animator: it keeps its float parameters, no clips are played (engine host, not rebuilt).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         public bool applyRootMotion { get; set; }
 
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
-        public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
+        public void SetBool(string name, bool value) { }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
     }

@@ -1,17 +1,15 @@
-// Stand-in for the Unity engine's audio: sources keep their settings and play state, no sound is made (engine host, not rebuilt).
+// Stand-in for the Unity engine's audio: sources keep their settings, no sound is made (engine host, not rebuilt).
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioRolloffMode { Linear }
 
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
+        public float length { get; }
     }
 
     public sealed class AudioSource : Behaviour
     {
-        private float m_PlayStarted = -1f;
-
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
@@ -22,24 +20,12 @@ namespace UnityEngine
         public AudioRolloffMode rolloffMode { get; set; }
         public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        // Playing until Stop or until the clip has run its length (real time, at the pitch).
-        public bool isPlaying
-        {
-            get
-            {
-                if (m_PlayStarted < 0f || clip == null) return false;
-                return Time.unscaledTime - m_PlayStarted < clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
-            }
-        }
-
         public void Play()
         {
-            m_PlayStarted = Time.unscaledTime;
         }
 
         public void Stop()
         {
-            m_PlayStarted = -1f;
         }
 
         public void PlayOneShot(AudioClip clip)

@@ -3,16 +3,9 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        private float[] m_LayerCullDistances = new float[32];
-
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-
-        public float[] layerCullDistances
-        {
-            get { return (float[])m_LayerCullDistances.Clone(); }
-            set { m_LayerCullDistances = (float[])value.Clone(); }
-        }
+        public float nearClipPlane { get; } = 0.3f;
+        public float[] layerCullDistances { get; set; }
 
         // The first enabled camera tagged MainCamera.
         public static Camera main

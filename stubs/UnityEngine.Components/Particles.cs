@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             public MinMaxCurve(float constant) { this.constant = constant; }
 
-            public float constant { get; set; }
+            public float constant { get; }
         }
 
         public struct EmissionModule
@@ -26,11 +26,7 @@ namespace UnityEngine
 
             internal EmissionModule(ParticleSystem system) { m_System = system; }
 
-            public MinMaxCurve rate
-            {
-                get { return new MinMaxCurve(m_System.m_RateOverTime); }
-                set { m_System.m_RateOverTime = value.constant; }
-            }
+            public MinMaxCurve rate { get { return new MinMaxCurve(m_System.m_RateOverTime); } }
         }
 
         public struct MainModule
@@ -39,8 +35,7 @@ namespace UnityEngine
 
             internal MainModule(ParticleSystem system) { m_System = system; }
 
-            public float duration { get { return Duration; } }
-            public bool loop { get { return m_System.m_Looping; } set { m_System.m_Looping = value; } }
+            public bool loop { set { m_System.m_Looping = value; } }
         }
 
         public MainModule main { get { return new MainModule(this); } }

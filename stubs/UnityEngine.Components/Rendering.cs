@@ -14,7 +14,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         private readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
         private readonly Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
-        private readonly HashSet<string> m_Keywords = new HashSet<string>();
 
         public Material(Shader shader)
         {
@@ -30,10 +29,9 @@ namespace UnityEngine
             foreach (var p in source.m_Textures) m_Textures[p.Key] = p.Value;
             foreach (var p in source.m_Offsets) m_Offsets[p.Key] = p.Value;
             foreach (var p in source.m_Vectors) m_Vectors[p.Key] = p.Value;
-            m_Keywords.UnionWith(source.m_Keywords);
         }
 
-        public Shader shader { get; set; }
+        public Shader shader { get; }
 
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
@@ -48,8 +46,7 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
         public Vector4 GetVector(string name) { Vector4 v; return m_Vectors.TryGetValue(name, out v) ? v : default(Vector4); }
-        public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+        public void EnableKeyword(string keyword) { }
     }
 
     public class Texture : Object
@@ -73,9 +70,9 @@ namespace UnityEngine
 
         // Like Unity, the arrays are handed out and taken in as copies.
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-        public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
-        public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])value.Clone(); } }
-        public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
+        public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } }
+        public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } }
+        public int[] triangles { get { return (int[])m_Triangles.Clone(); } }
         public Bounds bounds { get; set; }
 
         public void RecalculateBounds()
@@ -86,18 +83,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class MeshFilter : Component
-    {
-        public Mesh sharedMesh { get; set; }
-    }
-
     public class Renderer : Component
     {
         private Material[] m_SharedMaterials = new Material[0];
         private bool m_Instanced;
-        private bool m_Enabled = true;
-
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
         public Material sharedMaterial
         {
@@ -134,19 +123,8 @@ namespace UnityEngine
             set { sharedMaterial = value; m_Instanced = true; }
         }
 
-        // World bounds of the mesh of the object's MeshFilter (scaled and moved, rotation ignored); a point at the position without one.
-        public Bounds bounds
-        {
-            get
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                if (filter == null || filter.sharedMesh == null) return new Bounds(transform.position, Vector3.zero);
-                Bounds local = filter.sharedMesh.bounds;
-                Vector3 scale = transform.lossyScale;
-                Vector3 size = Vector3.Scale(local.size, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-                return new Bounds(transform.TransformPoint(local.center), size);
-            }
-        }
+        // No mesh is ever given to a renderer here, so its world bounds are a point at its position.
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class MeshRenderer : Renderer
@@ -167,9 +145,7 @@ namespace UnityEngine
 
     public sealed class Cloth : Component
     {
-        private bool m_Enabled = true;
-
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public bool enabled { get; set; } = true;
         public Vector3 externalAcceleration { get; set; }
         public Vector3 randomAcceleration { get; set; }
     }

@@ -8,14 +8,10 @@ namespace UnityEngine.Purchasing
             localizedPriceString = priceString;
             localizedTitle = title;
             localizedDescription = description;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
         }
 
         public string localizedPriceString { get; private set; }
         public string localizedTitle { get; private set; }
         public string localizedDescription { get; private set; }
-        public string isoCurrencyCode { get; private set; }
-        public decimal localizedPrice { get; private set; }
     }
 }

@@ -8,14 +8,12 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-        public int buildIndex { get; }
         public bool isLoaded { get { return name != null && SceneManager.s_Loaded.Contains(this); } }
 
         public bool IsValid()
@@ -70,28 +68,21 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
-        // Scenes loaded by build index are named by that index.
-        private static Scene ByIndex(int sceneBuildIndex) { return new Scene(sceneBuildIndex.ToString(), sceneBuildIndex); }
-
         // Like Unity, a plain load takes place at the next frame.
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            Enqueue(new Scene(sceneName, -1), mode, false).operation.progress = 0.9f;
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            Enqueue(ByIndex(sceneBuildIndex), mode, false).operation.progress = 0.9f;
+            Enqueue(new Scene(sceneName), mode, false).operation.progress = 0.9f;
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            return Enqueue(new Scene(sceneName, -1), mode, false).operation;
+            return Enqueue(new Scene(sceneName), mode, false).operation;
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
+        // Scenes loaded by build index are named by that index.
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
-            return Enqueue(ByIndex(sceneBuildIndex), mode, false).operation;
+            return Enqueue(new Scene(sceneBuildIndex.ToString()), LoadSceneMode.Single, false).operation;
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)

@@ -15,16 +15,12 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         private Color m_Color = Color.white;
-        private Material m_Material;
-        private Texture m_Texture;
 
         public Color GetColor() { return m_Color; }
         public void SetColor(Color color) { m_Color = color; }
 
         public void SetMaterial(Material material, Texture texture)
         {
-            m_Material = material;
-            m_Texture = texture;
         }
     }
 

@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine's UI Graphic, MaskableGraphic, Text, Image, RawImage and VertexHelper (engine host, not rebuilt).
+// Stand-in for the Unity engine's UI Graphic, Text, Image, RawImage and VertexHelper (engine host, not rebuilt).
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -15,7 +14,7 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public virtual Material material { get { return m_Material; } set { m_Material = value; } }
+        public virtual Material material { get { return m_Material; } }
 
         public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
 
@@ -86,18 +85,14 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] protected string m_Text = string.Empty;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
@@ -108,7 +103,7 @@ namespace UnityEngine.UI
         public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; } }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] private Texture m_Texture;
 
@@ -117,16 +112,12 @@ namespace UnityEngine.UI
 
     public class VertexHelper
     {
-        private readonly List<UIVertex> m_Verts = new List<UIVertex>();
-
         public void Clear()
         {
-            m_Verts.Clear();
         }
 
         public void AddVert(UIVertex v)
         {
-            m_Verts.Add(v);
         }
     }
 }

@@ -15,16 +15,14 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 m_NormalizedPosition;
-        private Vector2 m_Velocity;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public bool vertical { get { return m_Vertical; } }
+        public Vector2 velocity { get; set; }
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } }
 
         public Vector2 normalizedPosition
         {
-            get { return m_NormalizedPosition; }
             set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
         }
 
@@ -55,10 +53,9 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        [SerializeField] private float m_MinWidth = -1f;
         [SerializeField] private float m_MinHeight = -1f;
 
-        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
+        public virtual float minWidth { get; set; }
         public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
     }
 }

@@ -34,9 +34,9 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
 
-        protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
+        protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
@@ -45,10 +45,10 @@ namespace UnityEngine.UI
         private bool m_PointerInside;
         private bool m_PointerDown;
 
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; OnSetProperty(); } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; OnSetProperty(); } }
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; OnSetProperty(); } }
+        public Transition transition { get { return m_Transition; } }
+        public ColorBlock colors { get { return m_Colors; } }
+        public Graphic targetGraphic { get { return m_TargetGraphic; } }
+        public bool interactable { get { return m_Interactable; } }
 
         public virtual bool IsInteractable()
         {
@@ -89,11 +89,6 @@ namespace UnityEngine.UI
                 m_TargetGraphic.CrossFadeColor(Color.white, 0f, true, true);
             }
             base.OnDisable();
-        }
-
-        private void OnSetProperty()
-        {
-            DoStateTransition(currentSelectionState, false);
         }
 
         private void EvaluateAndTransition()
@@ -153,8 +148,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable())
@@ -202,16 +195,9 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get { return m_Value; } set { Set(value); } }
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
         protected virtual void Set(float input, bool sendCallback = true)
         {
@@ -240,7 +226,7 @@ namespace UnityEngine.UI
                 return;
             }
             Vector3 local = rt.InverseTransformPoint(eventData.position);
-            normalizedValue = Mathf.InverseLerp(rt.rect.xMin, rt.rect.xMax, local.x);
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, Mathf.InverseLerp(rt.rect.xMin, rt.rect.xMax, local.x));
         }
     }
 }

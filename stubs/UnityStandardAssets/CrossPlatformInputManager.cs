@@ -1,4 +1,4 @@
-// Small replacement of Unity's Standard Assets CrossPlatformInputManager: named virtual buttons that touch controls press and release.
+// Small replacement of Unity's Standard Assets CrossPlatformInputManager: a register of named virtual buttons; nothing reads their press state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,8 +36,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         public static void SetButtonDown(string name)
         {
-            VirtualButton button = VirtualButtonReference(name);
-            if (button != null) button.Pressed();
         }
 
         public class VirtualButton
@@ -49,11 +47,9 @@ namespace UnityStandardAssets.CrossPlatformInput
 
             public string name { get; private set; }
 
-            public bool GetButton { get; private set; }
+            public void Pressed() { }
 
-            public void Pressed() { GetButton = true; }
-
-            public void Released() { GetButton = false; }
+            public void Released() { }
         }
 
         public class VirtualAxis

@@ -4,15 +4,12 @@ using UnityEngine;
 namespace WelbeVel.Tools
 {
     /// <summary>
-    /// Inspector only: a string field picked from the names of types derived from BaseType.
+    /// Inspector only: a string field picked from the names of types derived from baseType.
     /// </summary>
     public class TypePopupAttribute : PropertyAttribute
     {
-        public readonly Type BaseType;
-
         public TypePopupAttribute(Type baseType)
         {
-            BaseType = baseType;
         }
     }
 }

@@ -5,7 +5,7 @@ namespace WelbeVel.IAP.Products
     /// <summary>
     /// A store product; whether it was bought is kept in the saved prefs under its id.
     /// </summary>
-    public class IAPProduct : MonoBehaviour, IProduct
+    public class IAPProduct : MonoBehaviour
     {
         [SerializeField]
         protected string id;

@@ -5,6 +5,5 @@ namespace WelbeVel.IAP.Products
     /// </summary>
     public interface IProduct
     {
-        string ID { get; }
     }
 }

@@ -9,13 +9,8 @@ namespace WelbeVel.IAP.UI
     [AttributeUsage(AttributeTargets.Class)]
     public class IAPProductMenuAttribute : Attribute
     {
-        public Type ProductType;
-        public bool SpecialOffer;
-
         public IAPProductMenuAttribute(Type productType, bool specialOffer = false)
         {
-            ProductType = productType;
-            SpecialOffer = specialOffer;
         }
     }
 

@@ -2,6 +2,5 @@ namespace WelbeVel.InfoScreens.Api
 {
     public interface INext
     {
-        void Next();
     }
 }

@@ -2,6 +2,5 @@ namespace WelbeVel.InfoScreens.Api
 {
     public interface IPrev
     {
-        void Prev();
     }
 }

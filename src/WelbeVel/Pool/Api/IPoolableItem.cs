@@ -11,14 +11,10 @@ namespace WelbeVel.Pool.Api
         event Action OnReady;
 
         GameObject GameObject { get; }
-        Transform Transform { get; }
-        bool IsAlive { get; }
-        bool IsEnabled { get; }
 
         void SetAutomaticState(bool state, IPool pool);
         void ResetState();
         void Enable();
         void Disable();
-        void Ready();
     }
 }
