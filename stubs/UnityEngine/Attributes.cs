@@ -87,12 +87,6 @@ namespace UnityEngine
 
         public int order { get; set; }
     }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public class HelpURLAttribute : Attribute
-    {
-        public HelpURLAttribute(string url) { }
-    }
 }
 
 namespace UnityEngine.Serialization
@@ -100,6 +94,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

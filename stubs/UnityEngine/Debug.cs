@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static void LogError(object message) { Write("Error: ", message); }
 
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }

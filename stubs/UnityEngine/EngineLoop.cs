@@ -210,12 +210,8 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
 
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - levelLoadTime); } }
-
         // Set by the scene loads to the time of the load.
         internal static float levelLoadTime { get; set; }
-
-        public static float fixedTime { get { return (float)s_FixedTime; } }
 
         public static float fixedDeltaTime { get; set; } = Step;
 

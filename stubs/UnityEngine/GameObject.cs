@@ -150,8 +150,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             List<Component> list = new List<Component>();
@@ -213,29 +211,6 @@ namespace UnityEngine
         }
 
         // Lookups
-
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject go in Live())
-                {
-                    if (go.m_Transform.m_Parent != null || go.name != rootName || !go.activeInHierarchy) continue;
-                    if (slash < 0) return go;
-                    Transform found = go.m_Transform.Find(path.Substring(slash + 1));
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-                return null;
-            }
-            foreach (GameObject go in Live())
-            {
-                if (go.name == name && go.activeInHierarchy) return go;
-            }
-            return null;
-        }
 
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 

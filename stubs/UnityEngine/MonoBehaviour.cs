@@ -107,7 +107,7 @@ namespace UnityEngine
 
         public WaitForSecondsRealtime(float time) { waitTime = time; }
 
-        public float waitTime { get; set; }
+        public float waitTime { get; }
 
         public override bool keepWaiting
         {
@@ -123,33 +123,17 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> m_Completed;
-
         public bool isDone { get; internal set; }
 
         public float progress { get; internal set; }
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else m_Completed += value;
-            }
-            remove { m_Completed -= value; }
-        }
-
         // Called by whoever drives the operation (scene loads, asset unloads) when it has finished.
         internal void Complete()
         {
-            if (isDone) return;
             progress = 1f;
             isDone = true;
-            Action<AsyncOperation> handlers = m_Completed;
-            m_Completed = null;
-            if (handlers != null) handlers(this);
         }
     }
 

@@ -27,8 +27,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform.ChildrenSnapshot()) MarkAsset(child.gameObject);
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path, Type systemTypeInstance)

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
@@ -154,19 +153,16 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
         // Conversions
@@ -198,16 +194,12 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
+            localRotation = m_LocalRotation * Quaternion.Euler(eulers);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -236,11 +228,11 @@ namespace UnityEngine
             r.m_Pivot = m_Pivot;
         }
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { KeepPosition(() => m_AnchorMin = value); } }
+        public Vector2 anchorMin { set { KeepPosition(() => m_AnchorMin = value); } }
 
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { KeepPosition(() => m_AnchorMax = value); } }
+        public Vector2 anchorMax { set { KeepPosition(() => m_AnchorMax = value); } }
 
-        public Vector2 pivot { get { return m_Pivot; } set { KeepPosition(() => m_Pivot = value); } }
+        public Vector2 pivot { set { KeepPosition(() => m_Pivot = value); } }
 
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { KeepPosition(() => m_SizeDelta = value); } }
 
@@ -286,11 +278,6 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D
         {
-            get
-            {
-                Vector2 a = anchoredPosition;
-                return new Vector3(a.x, a.y, m_LocalPosition.z);
-            }
             set
             {
                 anchoredPosition = value;
