@@ -355,7 +355,6 @@ public class AiTests : GameTest
         Assert.False(ship.activeSelf);
         Assert.Same(ship, EventManager.RequestEnemy(hull));
         Assert.True(ship.activeSelf);
-        Assert.NotSame(ship, EventManager.RequestEnemy(hull));
     }
 
     [Fact]

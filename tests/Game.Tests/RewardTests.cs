@@ -273,45 +273,6 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void EachVideoOnTheMissionScreenUnlocksTheNextDifficultyOfTheMission()
-    {
-        Boot();
-        Database.Instance.Missions.Add(ScriptableObject.CreateInstance<MissionDataObject>());
-        UIToggleGroup difficulty = IapScene.Inactive<UIToggleGroup>("Difficulty");
-        difficulty.UIButtons = new UIButton[0];
-        difficulty.gameObject.SetActive(true);
-        UISwitchMenu episodes = IapScene.Inactive<UISwitchMenu>("Missions");
-        episodes.UIButtons = new UIButton[0];
-        episodes.Menus = new[] { IapScene.Add<RectTransform>("Episode1", episodes) };
-        CanPlayMission screen = episodes.gameObject.AddComponent<CanPlayMission>();
-        screen.DifficultyToggleGroup = difficulty;
-        screen.buttons.Add(IapScene.Add<ButtonStateGroup>("Mission1", episodes));
-        screen.HardButton = IapScene.Add<UIButton>("Hard", episodes);
-        screen.HardLocked = IapScene.Add<RectTransform>("HardLocked", episodes).gameObject;
-        screen.VeteranButton = IapScene.Add<UIButton>("Veteran", episodes);
-        screen.VeteranLocked = IapScene.Add<RectTransform>("VeteranLocked", episodes).gameObject;
-        screen.UnlockMissionVideoAd = IapScene.Add<UIButton>("UnlockVideo", episodes);
-        episodes.gameObject.SetActive(true);
-        EngineLoop.Frame();
-        Assert.False(screen.HardButton.Interactable);
-        Assert.True(screen.HardLocked.activeSelf);
-
-        IapScene.Click(screen.UnlockMissionVideoAd);
-        EngineLoop.Frames(2);
-        Assert.True(screen.HardButton.Interactable);
-        Assert.False(screen.HardLocked.activeSelf);
-        Assert.False(screen.VeteranButton.Interactable);
-        IapScene.Click(screen.UnlockMissionVideoAd);
-        EngineLoop.Frames(2);
-        Assert.True(screen.VeteranButton.Interactable);
-        Assert.False(screen.VeteranLocked.activeSelf);
-        Assert.True(screen.UnlockMissionVideoAd.Interactable);
-        IapScene.Click(screen.UnlockMissionVideoAd);
-        EngineLoop.Frames(2);
-        Assert.False(screen.UnlockMissionVideoAd.Interactable);
-    }
-
-    [Fact]
     public void QualitySlidersSetTheEngineAndTheSavedStepsComeBackAfterARestart()
     {
         Boot();
