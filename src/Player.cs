@@ -48,7 +48,7 @@ public class Player : PlayerShip
         var fireable = GetComponents<SpecialFireable>();
         for (int i = 0; i < fireable.Length; i++)
         {
-            fireable[i].InitializeSpecial(setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun))));
+            fireable[i].InitializeSpecial(GetPrimaryDamage());
         }
 
         if (flagSpawner != null && flagSpawner.flag != null) flag = flagSpawner.flag.gameObject;
@@ -148,6 +148,14 @@ public class Player : PlayerShip
         return calcUpgrade;
     }
 
+    /// <summary>
+    /// The primary gun's damage at its upgrade level with the commander's bonus, as GetGunValues works it out.
+    /// </summary>
+    protected float GetPrimaryDamage()
+    {
+        return setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun)));
+    }
+
     public void SetShipStats()
     {
         if (ShipStats != null)
@@ -191,12 +199,12 @@ public class Player : PlayerShip
         switch (item)
         {
             case SpecialType.Torpedo:
-                return setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun)));
+                return GetPrimaryDamage();
             case SpecialType.Missile:
             case SpecialType.Airstrike:
                 return 600;
             case SpecialType.Flamethrower:
-                return  setVehicleStats.GetPrimaryDamage(Mathf.Clamp01(Mathf.Lerp(PlayerShipData.PrimaryGunLvlMin, PlayerShipData.PrimaryGunLvlMax, GetCalcUpgrade(UpgradeSlotType.PrimairyGun)) + (PlayerShipData.CommanderPrimaryDamage * commanderData.PrimaryGun)))*3;
+                return  GetPrimaryDamage()*3;
         }
 
         return 0;
