@@ -175,15 +175,18 @@ public class PurchaseTests : GameTest
         pack.SoftCurrency = 500;
         pack.SpecialPowerItems = new[] { new SpecialPowerItem { SpecialType = SpecialType.Airstrike, Amount = 2 } };
         int airstrikes = Account.Instance.SpecialPowerAmounts[SpecialType.Airstrike];
-        CurrencyUI gold = IapScene.Inactive<CurrencyUI>("Gold");
-        gold.Currency = CurrencyType.HardCurrency;
-        gold.CurrencyText = IapScene.Label(gold, "Amount");
-        gold.gameObject.SetActive(true);
+        int purchased = 0;
+        IAPManager.Instance.OnPurchase.AddListener(p => purchased++);
 
         BillingService.MarkNextPurchasePaid("cash_1000");
         IAPManager.Instance.BuyProduct(IAPManager.Instance.GetProduct("cash_1000"));
         BillingService.MarkNextPurchasePaid("starter");
         IAPManager.Instance.BuyProduct(IAPManager.Instance.GetProduct("starter"));
+        Assert.Equal(2, purchased);
+        CurrencyUI gold = IapScene.Inactive<CurrencyUI>("Gold");
+        gold.Currency = CurrencyType.HardCurrency;
+        gold.CurrencyText = IapScene.Label(gold, "Amount");
+        gold.gameObject.SetActive(true);
         Assert.Equal("10", gold.CurrencyText.text);
         EngineLoop.Reset();
         Boot();

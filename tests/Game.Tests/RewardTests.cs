@@ -120,15 +120,20 @@ public class RewardTests : GameTest
     }
 
     [Fact]
-    public void AMissedDayStartsTheStreakOver()
+    public void AMissedDayStartsTheStreakOverWithNoCardClaimed()
     {
+        DailyRewardModel claimed = new DailyRewardModel { MaxDays = Rewards.Length };
+        claimed.ClaimReward(0);
+        claimed.ClaimReward(1);
         new DailyRewardService { LoadSave = new PlayerPrefsLoadSave() }.SaveCurrentDay(2);
         RestartDaysLater(3);
         DailyRewardUI ui = DailyRewards();
         EngineLoop.Frames(101);
 
-        Assert.True(ui.dailyCards[0].CurrentCard.activeSelf);
         Assert.True(ui.dailyCards[2].LockedCard.activeSelf);
+        Assert.True(ui.dailyCards[1].LockedCard.activeSelf);
+        ClaimCard(ui.dailyCards[0]);
+        Assert.Equal(100, Account.Instance.SoftCurrency);
     }
 
     /// <summary>The wheel of the spin menu: slices of the given weights paying 10, 20, 30... soft currency.</summary>

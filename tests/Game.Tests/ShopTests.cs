@@ -471,7 +471,8 @@ public class ShopTests : GameTest
         Assert.False(ui.PreviewButton.Interactable);
 
         Click(ui.NextButton);
-        Assert.StartsWith("PAGE 2/", ui.PageCountText.text);
+        Assert.Equal("PAGE 2/2", ui.PageCountText.text);
+        Assert.False(ui.NextButton.Interactable);
         Assert.Equal("20", slots[0].PriceText.text);
         Assert.False(slots[1].gameObject.activeSelf);
         Assert.True(ui.PreviewButton.Interactable);
@@ -491,6 +492,7 @@ public class ShopTests : GameTest
         Renderer flag = garage.CurrentItem.GetComponentInChildren<SkinnedMeshRenderer>();
         FlagsUI ui = ShopScene.Customization<FlagsUI>(3);
         SkinItem[] slots = ShopScene.Slots(ui);
+        Assert.Equal("PAGE 1/1", ui.PageCountText.text);
         Assert.Equal("20", slots[1].PriceText.text);
 
         Click(slots[1].PreviewButton);
@@ -534,6 +536,7 @@ public class ShopTests : GameTest
             w.HardCurrencyIcon = new Sprite();
         });
         SkinItem[] slots = ShopScene.Slots(ui);
+        Assert.Equal("PAGE 1/1", ui.PageCountText.text);
 
         Click(slots[0].PreviewButton);
         Assert.Equal("Mortar", ui.NameText.text);

@@ -36,7 +36,7 @@ namespace BattleShip.IAP
 
             Account.Instance.Save();
 
-            Account.Instance.OnChanged();
+            Account.Instance.AccountChanged();
         }
     }
 }

@@ -143,9 +143,7 @@ namespace WelbeVel.Customization
 
 		protected override int CalcMaxPages()
 		{
-			// The division is on integers, so it rounds down; 13 flags in 6 slots gives 2, a last
-			// page index that SetPageText shows as 3 pages.
-			return Mathf.CeilToInt((float)(Singleton<Database>.Instance.Flags.Count / this.ListItems.Length));
+			return Mathf.Max(0, Mathf.CeilToInt((float)Singleton<Database>.Instance.Flags.Count / this.ListItems.Length) - 1);
 		}
 	}
 }

@@ -148,12 +148,12 @@ namespace WelbeVel.Customization
         }
 
         /// <summary>
-        /// Rounds up so a partly filled last page counts, e.g. 7 skins over 3 slots gives 3 pages.
+        /// The last page index: a partly filled last page counts, e.g. 7 skins over 3 slots gives 2.
         /// </summary>
         protected override int CalcMaxPages()
         {
             int dataLength = _playerShipData != null ? _playerShipData.Skins.Length : 0;
-            return Mathf.CeilToInt((float)dataLength / ListItems.Length);
+            return Mathf.Max(0, Mathf.CeilToInt((float)dataLength / ListItems.Length) - 1);
         }
     }
 }

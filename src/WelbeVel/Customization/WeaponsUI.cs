@@ -173,7 +173,7 @@ namespace WelbeVel.Customization
 
         protected override int CalcMaxPages()
         {
-            return Mathf.CeilToInt((float)Database.Instance.SpecialGuns.Count / ListItems.Length);
+            return Mathf.Max(0, Mathf.CeilToInt((float)Database.Instance.SpecialGuns.Count / ListItems.Length) - 1);
         }
 
         protected void KillTweans()

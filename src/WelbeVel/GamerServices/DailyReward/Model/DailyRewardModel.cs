@@ -137,6 +137,8 @@ namespace WelbeVel.GamerServices.DailyReward.Model
         /// </summary>
         public void Reset()
         {
+            this.claimedRewards = new bool[maxDays];
+            SecurePlayerPrefs.SetString("claimedRewards", SerializeToString.XmlSerializeToString(claimedRewards));
             this.currentDay = 0;
             this.lastRewardedTime = DateTime.MinValue;
             this.maxDays = 0;
