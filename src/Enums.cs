@@ -2,9 +2,21 @@
 
 /// <summary>
 /// Tank ids; a value's name is the Database tank ID it spawns and its number the tank's index.
+/// The ships at indices 7 to 10 are the mechs (CanPlayMission, GamePlayButtonUI).
 /// </summary>
 public enum TankType
 {
+    Tank0,
+    Tank1,
+    Tank2,
+    Tank3,
+    Tank4,
+    Tank5,
+    Tank6,
+    Mech7,
+    Mech8,
+    Mech9,
+    Mech10
 }
 
 /// <summary>

@@ -78,7 +78,7 @@ public class AiTests : GameTest
         Boot();
         EventManager.SetDifficulty((int)DifficultyType.Hard);
         Enemy enemy = Arena.Duel(Arena.Shell<StraightShell>("Flak"));
-        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(60, 0, 160), "1");
+        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(60, 0, 160), TankType.Tank1);
         EngineLoop.Frames(2);
         Assert.Contains(ally.gameObject, Global("Targets"));
 
@@ -202,7 +202,7 @@ public class AiTests : GameTest
         tank.Navigator = Arena.Child(go, "Agent").AddComponent<NavMeshAgent>();
         tank.FrontCollision = Arena.Child(go, "Front").AddComponent<BoxCollisionEvents>();
         tank.BackCollision = Arena.Child(go, "Back").AddComponent<BoxCollisionEvents>();
-        Arena.EnemyTank("0");
+        Arena.EnemyTank(nameof(TankType.Tank0));
         go.SetActive(true);
         EngineLoop.Frames(2);
         Assert.Equal(1, tank.Navigator.avoidancePriority);
@@ -232,7 +232,7 @@ public class AiTests : GameTest
     {
         Boot();
         Arena.Build();
-        Arena.EnemyTank("0");
+        Arena.EnemyTank(nameof(TankType.Tank0));
         GameObject go = new GameObject("Mech");
         go.SetActive(false);
         go.AddComponent<BehaviorEventListener>();
@@ -257,7 +257,7 @@ public class AiTests : GameTest
         Boot();
         Arena.Build();
         Arena.Player();
-        Arena.EnemyTank("0");
+        Arena.EnemyTank(default(GroundType).ToString());
         Database.Instance.Guns.Add(new Database.Gun { ID = "AntiTankGun", Prefab = Database.Instance.GetGun("PlayerShip").Prefab });
         GameObject site = new GameObject("Bunker");
         site.SetActive(false);

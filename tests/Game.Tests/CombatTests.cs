@@ -132,9 +132,9 @@ static class Arena
     }
 
     // An enemy (or ally) on that tank; its tree talks to it through the listener.
-    public static T Enemy<T>(Vector3 position, string tankId = "0") where T : Enemy
+    public static T Enemy<T>(Vector3 position, TankType tank = TankType.Tank0) where T : Enemy
     {
-        EnemyTank(tankId);
+        EnemyTank(tank.ToString());
         GameObject go = new GameObject(typeof(T).Name);
         go.SetActive(false);
         go.transform.position = position;
@@ -142,6 +142,7 @@ static class Arena
         if (typeof(T) == typeof(AllyShip)) go.AddComponent<AllyHealth>().ExplosionParticlePrefab = Explosion;
         else go.AddComponent<EnemyHealth>().ExplosionParticlePrefab = Explosion;
         T enemy = go.AddComponent<T>();
+        enemy.TankType = tank;
         go.SetActive(true);
         return enemy;
     }
@@ -537,7 +538,7 @@ public class CombatTests : GameTest
     {
         Boot();
         Enemy enemy = Arena.Duel(Arena.Shell<StraightShell>("Flak"));
-        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(50, 0, 0), "1");
+        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(50, 0, 0), TankType.Tank1);
         EngineLoop.Frames(2);
         ally.GetComponent<AllyHealth>().DestroyMaterial = new Material((Shader)null);
         Health health = enemy.GetComponent<Health>();

@@ -6,8 +6,8 @@ using WelbeVel.UI;
 using Xunit;
 
 /// <summary>
-/// The endless scene as Unity would load it: enemy types 0..2 in the catalogue (weights 1, 2, 3;
-/// the strongest from wave 3), the EndlessManager with spawn points 200 and 50 (too near) units
+/// The endless scene as Unity would load it: three enemy types in the catalogue (Tank0, the given
+/// second type, Tank2; weights 1, 2, 3; the strongest from wave 3), its tank and mech prefabs, the EndlessManager with spawn points 200 and 50 (too near) units
 /// ahead of the player, the events
 /// handler with its clear/fail animations, and the menus WaveComplete, EndofEndless, EmergencyRepair.
 /// </summary>
@@ -17,18 +17,19 @@ public static class EndlessWorld
     public static EndlessEventsHandler Events;
     public static EndlessFinishUI Complete, Failed;
 
-    public static MechPlayer Build(int startWeight)
+    public static MechPlayer Build(int startWeight, TankType second = TankType.Tank1)
     {
         PlayerWorld.Catalogue();
         EnemyShipData enemy = ScriptableObject.CreateInstance<EnemyShipData>();
         enemy.Health = 100;
         enemy.DestructionReward = 10;
-        for (int i = 0; i < 3; i++)
+        EndlessManager.EndlessEnemy[] enemies = { Enemy(TankType.Tank0, 1, 1), Enemy(second, 1, 2), Enemy(TankType.Tank2, 3, 3) };
+        foreach (EndlessManager.EndlessEnemy type in enemies)
         {
-            GameObject model = PlayerWorld.Prefab("Tank" + i);
+            GameObject model = PlayerWorld.Prefab(type.Type.ToString());
             ShipObject shipObject = model.AddComponent<ShipObject>();
             shipObject.ShipData = shipObject.EnemyData = enemy;
-            Database.Instance.Tanks.Add(new Database.Tank { ID = i.ToString(), Prefab = PlayerWorld.Asset(model) });
+            Database.Instance.Tanks.Add(new Database.Tank { ID = type.Type.ToString(), Prefab = PlayerWorld.Asset(model) });
         }
         new GameObject("GameStats").AddComponent<GameStats>();
 
@@ -40,15 +41,21 @@ public static class EndlessWorld
         ai.Navigator = PlayerWorld.Child(tank, "Agent").AddComponent<NavMeshAgent>();
         ai.FrontCollision = PlayerWorld.Child(tank, "Front").AddComponent<BoxCollisionEvents>();
         ai.BackCollision = PlayerWorld.Child(tank, "Back").AddComponent<BoxCollisionEvents>();
+        GameObject mech = PlayerWorld.Prefab("EndlessMech");
+        mech.AddComponent<EnemyHealth>().ExplosionParticlePrefab = tank.GetComponent<EnemyHealth>().ExplosionParticlePrefab;
+        EndlessMechAI mechAI = mech.AddComponent<EndlessMechAI>();
+        mechAI.Navigator = mech.AddComponent<NavMeshAgent>();
+        mechAI.SpawnParent = PlayerWorld.Child(mech, "Model").transform;
 
         GameObject go = PlayerWorld.Prefab("EndlessManager");
         Manager = go.AddComponent<EndlessManager>();
-        Manager.Enemies = new[] { Enemy(0, 1, 1), Enemy(1, 1, 2), Enemy(2, 3, 3) };
+        Manager.Enemies = enemies;
         Manager.StartWeight = startWeight;
         Manager.WeightIncreasePerLevel = 1;
         Manager.StatsIncreasePerLevel = 50;
         Manager.BossSpawnInterval = 2;
         Manager.EnemyTankPrefab = PlayerWorld.Asset(tank);
+        Manager.EnemyMechPrefab = PlayerWorld.Asset(mech);
         Manager.SpawnsParent = PlayerWorld.Child(go, "Spawns").transform;
         PlayerWorld.Child(Manager.SpawnsParent.gameObject, "Spawn").transform.position = new Vector3(0, 0, 200);
         PlayerWorld.Child(Manager.SpawnsParent.gameObject, "Near").transform.position = new Vector3(0, 0, 50);
@@ -68,9 +75,9 @@ public static class EndlessWorld
         return PlayerWorld.Spawn(Vector3.zero);
     }
 
-    static EndlessManager.EndlessEnemy Enemy(int type, int startLevel, int weight)
+    static EndlessManager.EndlessEnemy Enemy(TankType type, int startLevel, int weight)
     {
-        return new EndlessManager.EndlessEnemy { Type = (TankType)type, StartLevel = startLevel, Weight = weight };
+        return new EndlessManager.EndlessEnemy { Type = type, StartLevel = startLevel, Weight = weight };
     }
 
     static EndlessFinishUI Finish(string id, MissionFinishUI.eFailType type)
@@ -180,6 +187,20 @@ public class EndlessTests : GameTest
         Assert.Equal(soft + 125 + 25 + 20, Account.Instance.SoftCurrency);
         Assert.Equal(hard + 1, Account.Instance.HardCurrency);
         Assert.Equal(0f, Time.timeScale);
+    }
+
+    [Fact]
+    public void AMechTypeSpawnsAnEndlessMechAndATankTypeAnEndlessTank()
+    {
+        Boot();
+        EndlessWorld.Build(3, TankType.Mech7);
+        for (int i = 0; i < 1000 && Object.FindObjectOfType<EndlessMechAI>() == null; i++)
+            EngineLoop.Frame();
+        EndlessMechAI mech = Object.FindObjectOfType<EndlessMechAI>();
+        Assert.Equal(TankType.Mech7, mech.TankType);
+        Assert.Empty(EndlessWorld.Enemies());
+
+        Assert.Equal(TankType.Tank0, EndlessWorld.NextEnemy().TankType);
     }
 
     [Fact]

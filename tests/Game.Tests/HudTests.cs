@@ -70,7 +70,7 @@ public class HudTests : GameTest
         EventManager.RegisterPlayer(player.transform);
         Enemy boss = Arena.Enemy<Enemy>(new Vector3(30, 0, 40));
         boss.IsBoss = true;
-        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(0, 0, -20), "1");
+        AllyShip ally = Arena.Enemy<AllyShip>(new Vector3(0, 0, -20), TankType.Tank1);
         EngineLoop.Frames(2);
         boss.Data.UIFriendlyName = "Goliath";
 

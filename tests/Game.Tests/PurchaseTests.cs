@@ -118,6 +118,7 @@ static class IapScene
         garage.Key = "Shop";
         garage.ItemPrefab = player;
         garage.gameObject.SetActive(true);
+        EngineLoop.Frame();
         return garage;
     }
 

@@ -99,11 +99,8 @@ static class ShopScene
         return data;
     }
 
-    /// <summary>
-    /// The garage under the key "Shop" with the Database ship "T1" (hull with skin materials and a flag),
-    /// spawned from its GaragePlayer prefab when woken.
-    /// </summary>
-    public static GarageMenu Garage(PlayerShipData data, bool wake = true)
+    /// <summary>A Database ship of that id: hull with skin materials and a flag.</summary>
+    public static void Ship(string id, PlayerShipData data)
     {
         GameObject ship = new GameObject("Model");
         ship.SetActive(false);
@@ -115,8 +112,16 @@ static class ShopScene
         Add<SkinnedMeshRenderer>("Flag", ship.transform).sharedMaterial = new Material((Shader)null);
         ship.transform.Find("Flag").gameObject.AddComponent<Flag>();
         Prefab(ship.transform);
-        Database.Instance.Tanks.Add(new Database.Tank { ID = "T1", Prefab = ship });
+        Database.Instance.Tanks.Add(new Database.Tank { ID = id, Prefab = ship });
+    }
 
+    /// <summary>
+    /// The garage under the key "Shop" with the Database ship "T1" added last, spawned from its
+    /// GaragePlayer prefab and shown at the first frame after it is woken.
+    /// </summary>
+    public static GarageMenu Garage(PlayerShipData data, bool wake = true)
+    {
+        Ship("T1", data);
         GaragePlayer player = Inactive<GaragePlayer>("GaragePlayer");
         player.selectedShader = new Shader();
         player.SpawnParent = Add<RectTransform>("SpawnParent", player);
@@ -126,6 +131,8 @@ static class ShopScene
         garage.Key = "Shop";
         garage.ItemPrefab = player;
         garage.gameObject.SetActive(wake);
+        if (wake)
+            EngineLoop.Frame();
         return garage;
     }
 
@@ -303,6 +310,7 @@ public class ShopTests : GameTest
         stats.LevelSliderUpgrade = ShopScene.Add<Image>("Upgrade", stats);
         stats.gameObject.SetActive(true);
         garage.gameObject.SetActive(true);
+        EngineLoop.Frame();
         return garage;
     }
 
@@ -361,6 +369,56 @@ public class ShopTests : GameTest
         Assert.False(row.UpradeButton.Interactable);
         Assert.False(row.GoldIcon.activeSelf);
         Assert.True(row.UpgradeBarImages[4].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void NextAndPreviousBrowseTheShipsAndOnlyAnUnlockedOneBecomesTheAccountShip()
+    {
+        Boot();
+        PlayerShipData alpha = ShopScene.ShipData(), bravo = ShopScene.ShipData(), t1 = ShopScene.ShipData();
+        alpha.UIFriendlyName = "Alpha";
+        bravo.UIFriendlyName = "Bravo";
+        bravo.Locked = true;
+        t1.UIFriendlyName = "Tiger";
+        ShopScene.Ship("Alpha", alpha);
+        ShopScene.Ship("Bravo", bravo);
+        ShopScene.Commander("Rookie", false);
+        ShipStats saved = CharacterShip.CreateDefaultShipsStats();
+        saved.Unlocked = true;
+        saved.GetUpgrade(UpgradeSlotType.Armor).Level = 2;
+        ShopScene.SaveStats(saved);
+        GarageMenu garage = ShopScene.Garage(t1, false);
+        CurrentShipUI shipName = ShopScene.Inactive<CurrentShipUI>("ShipName");
+        shipName.NameTexts = new[] { ShopScene.Add<Text>("Name", shipName) };
+        shipName.Flags = new Image[0];
+        garage.gameObject.SetActive(true);
+        shipName.gameObject.SetActive(true);
+        // woken after the garage, as Unity may order them
+        ShipStatsUI stats = ShopScene.Inactive<ShipStatsUI>("ArmorStats");
+        stats.SlotType = UpgradeSlotType.Armor;
+        stats.GarageMenu = garage;
+        stats.Level = ShopScene.Add<Text>("Level", stats);
+        stats.LevelSliderCurrent = ShopScene.Add<Image>("Current", stats);
+        stats.LevelSliderUpgrade = ShopScene.Add<Image>("Upgrade", stats);
+        stats.gameObject.SetActive(true);
+        EngineLoop.Frame();
+        Assert.Equal("Alpha", shipName.NameTexts[0].text);
+        Assert.Equal("LVL\n<Size=30>0</size>", stats.Level.text);
+
+        garage.Next();
+        Assert.Equal("Bravo", shipName.NameTexts[0].text);
+        Assert.True(garage.Items[1].gameObject.activeSelf);
+        Assert.False(garage.Items[0].gameObject.activeSelf);
+        Assert.Equal(0, Account.Instance.CurrentShipIndex);
+        garage.Next();
+        Assert.Equal("LVL\n<Size=30>2</size>", stats.Level.text);
+        Assert.Equal(2, Account.Instance.CurrentShipIndex);
+        garage.Next();
+        Assert.Equal("Alpha", shipName.NameTexts[0].text);
+        Assert.Equal(0, Account.Instance.CurrentShipIndex);
+        garage.Previous();
+        Assert.Equal("Tiger", shipName.NameTexts[0].text);
+        Assert.Equal(2, Account.Instance.CurrentShipIndex);
     }
 
     [Fact]

@@ -15,10 +15,10 @@ namespace WelbeVel.Garage
         [Tooltip("Framed on the shown ship's ShopCameraSettings.")]
         public ShopCamera ShopCamera;
 
-        protected override void Awake()
+        // Spawned and raised once every screen of the scene has subscribed in its Awake or OnEnable;
+        // until then there is no current item.
+        protected virtual void Start()
         {
-            base.Awake();
-
             if (Items.Count == 0 && ItemPrefab != null)
             {
                 foreach (Database.Tank tank in Database.Instance.Tanks)

@@ -47,6 +47,24 @@ namespace WelbeVel.Garage
                 instances.Remove(Key);
         }
 
+        public virtual void SelectItem(int index)
+        {
+            if (index < 0 || index >= Items.Count)
+                return;
+            currentIndex = index;
+            ItemChanged();
+        }
+
+        public virtual void Next()
+        {
+            SelectItem(currentIndex + 1 < Items.Count ? currentIndex + 1 : 0);
+        }
+
+        public virtual void Previous()
+        {
+            SelectItem(currentIndex > 0 ? currentIndex - 1 : Items.Count - 1);
+        }
+
         protected virtual void ItemChanged()
         {
             if (OnItemChanged != null)

@@ -1,4 +1,4 @@
-// The game's more-games screen: the list of other games is a service that is not here, so it is logged.
+// Stand-in for the more-games (cross-promotion) list service, which is not here: Show only logs.
 using UnityEngine;
 
 namespace WelbeVel.MoreGames
