@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's SceneManager: scenes are names; loads finish over frames and scenes hold no objects of their own (engine host, not rebuilt).
+// Stand-in for the Unity engine's SceneManager: scenes are names; plain loads come in at the start of the next frame, async loads over frames, and scenes hold no objects of their own (engine host, not rebuilt).
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -30,6 +30,7 @@ namespace UnityEngine.SceneManagement
             public LoadSceneMode mode;
             public AsyncOperation operation;
             public bool unload;
+            public bool plain;
         }
 
         private const float ProgressPerFrame = 0.3f;
@@ -42,6 +43,7 @@ namespace UnityEngine.SceneManagement
 
         static SceneManager()
         {
+            EngineLoop.OnFrameStart += LoadPlain;
             EngineLoop.OnFrame += Step;
             EngineLoop.OnReset += () =>
             {
@@ -68,10 +70,10 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
-        // Like Unity, a plain load takes place at the next frame.
+        // Like Unity, a plain load takes place at the start of the next frame.
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            Enqueue(new Scene(sceneName), mode, false).operation.progress = 0.9f;
+            Enqueue(new Scene(sceneName), mode, false).plain = true;
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
@@ -97,24 +99,35 @@ namespace UnityEngine.SceneManagement
             return load;
         }
 
+        // At the start of a frame the last plain load comes in, with every load queued before it.
+        private static void LoadPlain()
+        {
+            for (int last = s_Queue.FindLastIndex(l => l.plain); last >= 0; last--) Finish();
+        }
+
         // Operations finish one after another: progress rises to 0.9, then the scene comes in once activation is allowed.
         private static void Step()
         {
-            while (s_Queue.Count > 0)
+            while (s_Queue.Count > 0 && !s_Queue[0].plain)
             {
-                Load load = s_Queue[0];
-                AsyncOperation op = load.operation;
+                AsyncOperation op = s_Queue[0].operation;
                 if (op.progress < 0.9f)
                 {
                     op.progress = Mathf.Min(op.progress + ProgressPerFrame, 0.9f);
                     return;
                 }
                 if (!op.allowSceneActivation) return;
-                s_Queue.RemoveAt(0);
-                if (load.unload) Unload(load.scene);
-                else Activate(load.scene, load.mode);
-                op.Complete();
+                Finish();
             }
+        }
+
+        private static void Finish()
+        {
+            Load load = s_Queue[0];
+            s_Queue.RemoveAt(0);
+            if (load.unload) Unload(load.scene);
+            else Activate(load.scene, load.mode);
+            load.operation.Complete();
         }
 
         private static void Activate(Scene scene, LoadSceneMode mode)

@@ -20,6 +20,9 @@ namespace UnityEngine
         static readonly List<Object> s_Destroys = new List<Object>();
         internal static int s_EndOfFramePhase;
 
+        // Raised once a frame at its start, before Start, Update and the coroutines.
+        public static event Action OnFrameStart;
+
         // Raised once a frame, after Update and the coroutines, before LateUpdate.
         public static event Action OnFrame;
 
@@ -34,6 +37,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.BeginFrame();
+            if (OnFrameStart != null) OnFrameStart();
 
             foreach (Component c in Snapshot())
             {

@@ -54,6 +54,14 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
+        internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
+        {
+            this.point = point;
+            this.normal = normal;
+            this.distance = distance;
+            this.collider = collider;
+        }
+
         public Vector3 point { get; }
         public Vector3 normal { get; }
         public float distance { get; }

@@ -242,6 +242,28 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void ASplashDamagesTheUnitsWithinItsRadiusOnceAndNoneBeyond()
+    {
+        Boot();
+        Enemy enemy = Arena.Duel(Arena.Shell<StraightShell>("Flak"));
+        Enemy near = Arena.Enemy<Enemy>(new Vector3(6, 0, 100));
+        Enemy far = Arena.Enemy<Enemy>(new Vector3(12, 0, 100));
+        EngineLoop.Frames(2);
+        EventManager.FireInput();
+        StraightShell shell = Arena.Flying<StraightShell>().Single();
+        shell.UseDamageRadius = true;
+        shell.DamageRadius = 8;
+        // the blast takes the colliders on the shell's own layer
+        shell.gameObject.layer = LayerMask.NameToLayer("Enemy");
+        shell.transform.position = enemy.transform.position;
+
+        Arena.Hit(shell, enemy);
+        Assert.Equal(42f, enemy.GetComponent<Health>().CurrentHealth);
+        Assert.Equal(42f, near.GetComponent<Health>().CurrentHealth);
+        Assert.Equal(100f, far.GetComponent<Health>().CurrentHealth);
+    }
+
+    [Fact]
     public void PlayerGunsTurnWithTheCameraWithinTheirArcAndKeepTheirFireRate()
     {
         Boot();

@@ -169,11 +169,14 @@ public class FlowTests : GameTest, IDisposable
     [Fact]
     public void SceneLoaderAndLoadSceneAdditiveLoadTheirScenes()
     {
+        SceneManager.LoadScene("Menu");
+        EngineLoop.Frame();
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         GameObject holder = new GameObject("Scenes");
         holder.SetActive(false);
         holder.AddComponent<LoadSceneAdditive>().Scenes = new[] { "Level_Scene", "Essentials" };
         holder.SetActive(true);
-        EngineLoop.Frames(10);
+        EngineLoop.Frame();
         Assert.True(Loaded("Level_Scene", "Essentials"));
         Assert.Equal("Level_Scene", SceneManager.GetActiveScene().name);
 

@@ -261,4 +261,48 @@ public class HudTests : GameTest
         Assert.Equal(0f, button.ButtonTimerImage.fillAmount);
         EventManager.OnSpecialTurretFire -= fire;
     }
+
+    [Fact]
+    public void TargettingLocksOntoAnEnemyUnderTheCrosshairWithinRangeAndNotThroughABlockingLayer()
+    {
+        Boot();
+        Arena.Build();
+        RectTransform hud = Ui.Rect("Targetting", null, false);
+        Targetting targetting = hud.gameObject.AddComponent<Targetting>();
+        targetting.TargetLayer = (1 << LayerMask.NameToLayer("Enemy")) | 1;
+        targetting.BlockingLayer = 1;
+        targetting.Center = Ui.Rect("Center", hud);
+        targetting.Center.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        Image crosshair = Ui.Add<Image>("Crosshair", hud);
+        targetting.AimCrosshair = crosshair.rectTransform;
+        targetting.AimCrosshair.position = targetting.Center.position;
+        targetting.TargetHealth = Ui.Rect("Tracker", hud);
+        targetting.HealthBar = Ui.Add<Image>("Bar", targetting.TargetHealth);
+        targetting.Name = Ui.Add<Text>("Name", targetting.TargetHealth);
+        hud.gameObject.SetActive(true);
+        BoxCollider wall = Arena.Scene<BoxCollider>("Wall", new Vector3(0, 0, 30));
+        wall.size = new Vector3(10, 10, 1);
+        Enemy enemy = Arena.Enemy<Enemy>(new Vector3(0, 0, 300));
+        wall.gameObject.SetActive(false);
+        System.Func<Transform> target = () =>
+        {
+            Transform t = null;
+            EventManager.RequestTarget(found => t = found);
+            return t;
+        };
+
+        EngineLoop.Frames(3);
+        Assert.Null(target());
+        enemy.transform.position = new Vector3(0, 0, 60);
+        wall.gameObject.SetActive(true);
+        EngineLoop.Frames(3);
+        Assert.Null(target());
+        Assert.False(targetting.TargetHealth.gameObject.activeSelf);
+
+        wall.gameObject.SetActive(false);
+        EngineLoop.Frames(3);
+        Assert.Same(enemy.transform, target());
+        Assert.True(targetting.TargetHealth.gameObject.activeSelf);
+        Assert.Equal(Color.red, crosshair.color);
+    }
 }
