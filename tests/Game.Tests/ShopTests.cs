@@ -300,7 +300,16 @@ public class ShopTests : GameTest
         data.UpgradeItems = new[] { armor };
         ShopScene.Commander("Rookie", false).Armor = 0.4f;
         GarageMenu garage = ShopScene.Garage(data, false);
-        stats = ShopScene.Inactive<ShipStatsUI>("ArmorStats");
+        stats = ArmorStats(garage);
+        garage.gameObject.SetActive(true);
+        EngineLoop.Frame();
+        return garage;
+    }
+
+    /// <summary>The armor stats bar of the garage, woken at once.</summary>
+    static ShipStatsUI ArmorStats(GarageMenu garage)
+    {
+        ShipStatsUI stats = ShopScene.Inactive<ShipStatsUI>("ArmorStats");
         stats.SlotType = UpgradeSlotType.Armor;
         stats.GarageMenu = garage;
         stats.Level = ShopScene.Add<Text>("Level", stats);
@@ -309,9 +318,7 @@ public class ShopTests : GameTest
         stats.LevelSliderCurrent = ShopScene.Add<Image>("Current", stats);
         stats.LevelSliderUpgrade = ShopScene.Add<Image>("Upgrade", stats);
         stats.gameObject.SetActive(true);
-        garage.gameObject.SetActive(true);
-        EngineLoop.Frame();
-        return garage;
+        return stats;
     }
 
     // J7
@@ -394,13 +401,7 @@ public class ShopTests : GameTest
         garage.gameObject.SetActive(true);
         shipName.gameObject.SetActive(true);
         // woken after the garage, as Unity may order them
-        ShipStatsUI stats = ShopScene.Inactive<ShipStatsUI>("ArmorStats");
-        stats.SlotType = UpgradeSlotType.Armor;
-        stats.GarageMenu = garage;
-        stats.Level = ShopScene.Add<Text>("Level", stats);
-        stats.LevelSliderCurrent = ShopScene.Add<Image>("Current", stats);
-        stats.LevelSliderUpgrade = ShopScene.Add<Image>("Upgrade", stats);
-        stats.gameObject.SetActive(true);
+        ShipStatsUI stats = ArmorStats(garage);
         EngineLoop.Frame();
         Assert.Equal("Alpha", shipName.NameTexts[0].text);
         Assert.Equal("LVL\n<Size=30>0</size>", stats.Level.text);

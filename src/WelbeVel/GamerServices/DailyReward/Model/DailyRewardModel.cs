@@ -138,7 +138,7 @@ namespace WelbeVel.GamerServices.DailyReward.Model
         public void Reset()
         {
             this.claimedRewards = new bool[maxDays];
-            SecurePlayerPrefs.SetString("claimedRewards", SerializeToString.XmlSerializeToString(claimedRewards));
+            SaveClaimedRewards();
             this.currentDay = 0;
             this.lastRewardedTime = DateTime.MinValue;
             this.maxDays = 0;
@@ -162,10 +162,15 @@ namespace WelbeVel.GamerServices.DailyReward.Model
             if (index < claimedRewards.Length)
                 claimedRewards[index] = true;
 
-            SecurePlayerPrefs.SetString("claimedRewards", SerializeToString.XmlSerializeToString(claimedRewards));
+            SaveClaimedRewards();
 
             if (OnRewardClaimed != null)
                 OnRewardClaimed();
+        }
+
+        private void SaveClaimedRewards()
+        {
+            SecurePlayerPrefs.SetString("claimedRewards", SerializeToString.XmlSerializeToString(claimedRewards));
         }
 
         public virtual bool RewardClaimed(int index)
