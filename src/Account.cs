@@ -231,7 +231,8 @@ public class Account : WelbeVel.Singleton<Account>
 
         IgnoreSave = false;
 
-        Load();
+        if (!_loaded)
+            Load();
     }
 
     void OnEnable()
@@ -435,8 +436,7 @@ public class Account : WelbeVel.Singleton<Account>
         // These go through the setters, so each loaded value is written straight back and
         // OnChanged fires during load.
         RotateControls = (ControlType)PlayerPrefs.GetInt("RotateControls", 1);
-        // With no default given, a missing key yields 0 rather than the field's 0.5 default.
-        RotateSensitivity = PlayerPrefs.GetFloat("RotateSensitivity");
+        RotateSensitivity = PlayerPrefs.GetFloat("RotateSensitivity", .5f);
         MovementControls = (ThrottleType)PlayerPrefs.GetInt("MovementControls", 1);
 
         _hardCurrency = SecurePlayerPrefs.GetInt("HardCurrency", 0);

@@ -25,34 +25,22 @@ public class ControlsUI : MonoBehaviour
     {
         if (PaddelsButton != null)
         {
-            PaddelsButton.onClick.AddListener(() =>
-            {
-                OnMovementControls(ThrottleType.Paddels);
-            });
+            PaddelsButton.onClick.AddListener(OnPaddelsClick);
         }
 
         if (JoystickButton != null)
         {
-            JoystickButton.onClick.AddListener(() =>
-            {
-                OnMovementControls(ThrottleType.Joystick);
-            });
+            JoystickButton.onClick.AddListener(OnJoystickClick);
         }
 
         if (TiltButton != null)
         {
-            TiltButton.onClick.AddListener(() =>
-            {
-                OnRotateControls(ControlType.Tilt);
-            });
+            TiltButton.onClick.AddListener(OnTiltClick);
         }
         
         if (TouchButton != null)
         {
-            TouchButton.onClick.AddListener(() =>
-            {
-                OnRotateControls(ControlType.Touch);
-            });
+            TouchButton.onClick.AddListener(OnTouchClick);
         }
 
         if (SensitivitySlider != null)
@@ -70,10 +58,7 @@ public class ControlsUI : MonoBehaviour
             }
 
             // Sensitivity is saved only when the slider is released, not while dragging.
-            SensitivitySlider.OnReleased.AddListener( () => 
-            {
-                OnSensitivityChanged(SensitivitySlider.value);
-            });
+            SensitivitySlider.OnReleased.AddListener(OnSensitivityReleased);
         }
 
         if (PaddelsButton != null)
@@ -101,43 +86,54 @@ public class ControlsUI : MonoBehaviour
     {
         if (PaddelsButton != null)
         {
-            PaddelsButton.onClick.RemoveListener(() =>
-            {
-                OnMovementControls(ThrottleType.Paddels);
-            });
+            PaddelsButton.onClick.RemoveListener(OnPaddelsClick);
         }
 
         if (JoystickButton != null)
         {
-            JoystickButton.onClick.RemoveListener(() =>
-            {
-                OnMovementControls(ThrottleType.Joystick);
-            });
+            JoystickButton.onClick.RemoveListener(OnJoystickClick);
         }
 
         if (TiltButton != null)
         {
-            TiltButton.onClick.RemoveListener(() =>
-            {
-                OnRotateControls(ControlType.Tilt);
-            });
+            TiltButton.onClick.RemoveListener(OnTiltClick);
         }
         
         if (TouchButton != null)
         {
-            TouchButton.onClick.RemoveListener(() =>
-            {
-                OnRotateControls(ControlType.Touch);
-            });
+            TouchButton.onClick.RemoveListener(OnTouchClick);
         }
 
         if (SensitivitySlider != null)
         {
-            SensitivitySlider.OnReleased.RemoveListener( () => 
-            {
-                OnSensitivityChanged(SensitivitySlider.value);
-            });
+            SensitivitySlider.OnReleased.RemoveListener(OnSensitivityReleased);
         }
+    }
+
+    // Named handlers, so OnDisable removes the very listeners OnEnable added.
+    private void OnPaddelsClick()
+    {
+        OnMovementControls(ThrottleType.Paddels);
+    }
+
+    private void OnJoystickClick()
+    {
+        OnMovementControls(ThrottleType.Joystick);
+    }
+
+    private void OnTiltClick()
+    {
+        OnRotateControls(ControlType.Tilt);
+    }
+
+    private void OnTouchClick()
+    {
+        OnRotateControls(ControlType.Touch);
+    }
+
+    private void OnSensitivityReleased()
+    {
+        OnSensitivityChanged(SensitivitySlider.value);
     }
 
     /// <summary>

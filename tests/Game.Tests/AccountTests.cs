@@ -63,8 +63,13 @@ public class AccountTests : GameTest
         Assert.True(ui.TouchButton.Selected);
         Assert.Equal(0.5f, ui.SensitivitySlider.value);
 
+        ui.gameObject.SetActive(false);
+        ui.gameObject.SetActive(true);
+        int changed = 0;
+        Account.Instance.OnChanged += () => changed++;
         ShopScene.Click(ui.PaddelsButton);
         ShopScene.Click(ui.TiltButton);
+        Assert.Equal(1, changed);
         ui.SensitivitySlider.value = 0.8f;
         ui.SensitivitySlider.OnPointerUp(new PointerEventData(null));
         Assert.True(ui.PaddelsButton.Selected);
@@ -78,6 +83,26 @@ public class AccountTests : GameTest
         Assert.Equal(ThrottleType.Paddels, Account.Instance.MovementControls);
         Assert.Equal(ControlType.Tilt, Account.Instance.RotateControls);
         Assert.Equal(0.8f, Account.Instance.RotateSensitivity);
+    }
+
+    [Fact]
+    public void ControlSettingReadBeforeTheAccountWakesLoadsItOnceWithTheDefaultSensitivity()
+    {
+        GameObject go = new GameObject("Account");
+        go.SetActive(false);
+        Account account = go.AddComponent<Account>();
+        Assert.Equal(ControlType.Touch, account.RotateControls);
+
+        System.IO.TextWriter console = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        go.SetActive(true);
+        System.Console.SetOut(console);
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Same(account, Account.Instance);
+        Assert.Equal(0, account.SpecialPowerAmounts[SpecialType.Repair]);
+        Assert.Equal(0.5f, account.RotateSensitivity);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("RotateSensitivity"));
     }
 
     [Fact]
