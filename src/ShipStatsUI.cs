@@ -67,6 +67,11 @@ public class ShipStatsUI : MonoBehaviour
 	protected void OnEnable()
 	{
 		Account.Instance.OnChanged += OnAccountChanged;
+		// Takes the current item when the garage raised it before this was woken.
+		if (_currentStats == null && GarageMenu.CurrentItem != null)
+		{
+			OnItemChanged();
+		}
 		OnAccountChanged();
 	}
 

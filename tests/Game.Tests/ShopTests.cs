@@ -346,6 +346,13 @@ public class ShopTests : GameTest
         Assert.Equal(0.3f, stats.LevelSliderCurrent.fillAmount, 3);
         Assert.Equal("32", stats.BarValue.text);
         Assert.Equal(0.32f, stats.Captain.fillAmount, 3);
+
+        ShipStatsUI late = ArmorStats(garage);
+        EngineLoop.Frames(30);
+        Assert.Equal("LVL\n<Size=30>1</size>", late.Level.text);
+        Assert.Equal(0.3f, late.LevelSliderCurrent.fillAmount, 3);
+        Assert.Equal("32", late.BarValue.text);
+        Assert.Equal(0.32f, late.Captain.fillAmount, 3);
     }
 
     [Fact]
@@ -567,6 +574,32 @@ public class ShopTests : GameTest
         Assert.Same(Database.Instance.Flags[2].Texture, flag.sharedMaterial.mainTexture);
         ui.gameObject.SetActive(false);
         Assert.Same(Database.Instance.Flags[1].Texture, flag.sharedMaterial.mainTexture);
+    }
+
+    [Fact]
+    public void AnItemBoughtOnTheSecondPageStaysHighlightedInEachShop()
+    {
+        Boot();
+        foreach (string id in new[] { "Default", "UK", "US" })
+        {
+            Database.Instance.Flags.Add(new Database.Flag { ID = id, Texture = new Texture() });
+            SpecialGun gun = ScriptableObject.CreateInstance<SpecialGun>();
+            gun.ID = gun.Name = id + "Gun";
+            Database.Instance.SpecialGuns.Add(gun);
+        }
+        SkinGarage(Skin("Default", 0), Skin("Red", 10), Skin("Blue", 20));
+        Account.Instance.HardCurrency = 100;
+        foreach (CustomizationUI ui in new CustomizationUI[] { ShopScene.Customization<SkinUI>(2), ShopScene.Customization<FlagsUI>(2), ShopScene.Customization<WeaponsUI>(2) })
+        {
+            SkinItem slot = ShopScene.Slots(ui)[0];
+            bool highlighted = false;
+            slot.Selected.AddListener(value => highlighted = value);
+            Click(ui.NextButton);
+            Click(slot.PreviewButton);
+            Click(ui.BuyButton);
+            Assert.True(slot.SelectedButton.gameObject.activeSelf);
+            Assert.True(highlighted, ui.name);
+        }
     }
 
     [Fact]

@@ -67,7 +67,7 @@ namespace WelbeVel.Customization
 					// Despite its name, locked is true when the flag is unlocked, and Unlocked
 					// receives its negation.
 					bool locked = this.ItemUnlocked(part.ID);
-					bool selected = this._currentItemIndex == itemIndex;
+					bool selected = this._currentItemIndex == i;
 					bool isEquipped = part.ID == this.SkinId(this._garagePlayer.ShipStats.FlagId);
 
 					skin.SetIcon(part.Icon);

@@ -59,7 +59,7 @@ namespace WelbeVel.Customization
                     skinItem.gameObject.SetActive(true);
                     var skinData = _playerShipData.Skins[dataIndex];
                     bool unlocked = ItemUnlocked(skinData.Id);
-                    var selected = _currentItemIndex == dataIndex;
+                    var selected = _currentItemIndex == i;
                     var equipped = skinData.Id == SkinId(_garagePlayer.ShipStats.SkinId);
                     skinItem.SetIcon(skinData.Sprite.Value);
                     skinItem.SetPrice(skinData.Cost);
@@ -74,8 +74,7 @@ namespace WelbeVel.Customization
                         skinItem.SetState(SkinItem.ButtonLocked.Selected);
                         if (resetSelection)
                         {
-                            // This stores the slot index i, while the selected test above compares
-                            // against a data index.
+                            // The selection is a slot of the shown page, as the selected test above.
                             _currentItemIndex = i;
                         }
                     }

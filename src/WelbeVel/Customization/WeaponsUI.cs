@@ -59,7 +59,7 @@ namespace WelbeVel.Customization
                     skinItem.gameObject.SetActive(true);
                     var skinData = Database.Instance.SpecialGuns[dataIndex];
                     bool unlocked = ItemUnlocked(skinData.ID);
-                    var selected = _currentItemIndex == dataIndex;
+                    var selected = _currentItemIndex == i;
                     var equipped = skinData.ID == SkinId(_garagePlayer.ShipStats.SpecialGunId);
                     skinItem.SetCurrencyIcon(GetCurrencyIcon(skinData.CurrencyType));
                     skinItem.SetIcon(skinData.Sprite.Value);
