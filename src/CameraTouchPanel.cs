@@ -42,11 +42,12 @@ public class CameraTouchPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 	
 	/// <summary>
 	/// Call this once per frame. Each call decays force by drag*deltaTime, e.g. at drag 50 and 60
-	/// fps it loses about 83% per frame, and adds its x to the yaw. Only the y axis rotates.
+	/// fps it loses about 83% per frame (all of it at 50 fps or below), and adds its x to the yaw.
+	/// Only the y axis rotates.
 	/// </summary>
 	public Quaternion GetRotation()
 	{
-		force -= force * (drag * Time.deltaTime); 
+		force -= force * Mathf.Min(1f, drag * Time.deltaTime); 
 		float y = Invert ? -force.x : force.x;
 		rotation = Quaternion.Euler (0, y + rotation.eulerAngles.y, 0);
 		return rotation;

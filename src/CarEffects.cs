@@ -42,16 +42,35 @@ public class CarEffects : EffectsHandler
 	public EffectHandlerBase[] ExhaustSmokes { get { return _exhaustSmokes; } }
 
 	/// <summary>
-	/// For ExhaustSmoke this asks for id 3, which holds no handler, as exhaust is stored under its
-	/// own ids.
+	/// For ExhaustSmoke these add up, or look through, every exhaust id, as Play does.
 	/// </summary>
 	public int GetCountAlive(EffectType effectType)
 	{
+		if (effectType == EffectType.ExhaustSmoke)
+		{
+			int count = 0;
+			for (int i = 0; i < _exhaustSmokes.Length; i++)
+			{
+				count += _collection.CountAlive(GetExhaustSmokeID(i));
+			}
+			return count;
+		}
 		return _collection.CountAlive(GetID(effectType));
 	}
 
 	public bool IsPlaying(EffectType effectType)
 	{
+		if (effectType == EffectType.ExhaustSmoke)
+		{
+			for (int i = 0; i < _exhaustSmokes.Length; i++)
+			{
+				if (IsPlaying(GetExhaustSmokeID(i)))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 		return IsPlaying(GetID(effectType));
 	}
 

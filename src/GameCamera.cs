@@ -118,13 +118,14 @@ public class GameCamera : RCCCamera
     {
         base.Update();
 
-        // Sampled before the touch adjustment below, so this frame's yaw uses the earlier value.
+        // Sampled before the touch input is cleared below; the touch panel sends it again each
+        // frame while it is shown, so no input leaves the yaw still.
         float absX = curX;
 
         switch (rotateControlInput)
         {
             case ControlType.Touch:
-                curX += 3f;
+                curX = 0f;
                 break;
         }
 

@@ -43,7 +43,8 @@ public class Gun : MonoBehaviour
         }
     }
 
-    bool isPlayer, _canPitch, _canLock;
+    // Counts as a player gun until Start finds otherwise.
+    bool isPlayer = true, _canPitch, _canLock;
 
     public bool CanPitch { get { return _canPitch; }set { _canPitch = value; } }
     public bool CanLock { get { return _canLock; } set { _canLock = value; } }
@@ -64,11 +65,15 @@ public class Gun : MonoBehaviour
 
     void OnEnable()
     {
-        EventManager.OnCameraPitchChanged += EventManager_OnCameraPitchChanged;
-        EventManager.OnTargetChanged += EventManager_OnTargetChanged;
-        if (CanLock)
+        // A gun that Start found not to be the player's stays off these events when enabled again.
+        if (isPlayer)
         {
-            EventManager.OnTargetLocked += EventManager_OnTargetLocked;
+            EventManager.OnCameraPitchChanged += EventManager_OnCameraPitchChanged;
+            EventManager.OnTargetChanged += EventManager_OnTargetChanged;
+            if (CanLock)
+            {
+                EventManager.OnTargetLocked += EventManager_OnTargetLocked;
+            }
         }
         // A turret without barrels never pitches.
         if (Barrels.Length == 0)
@@ -82,8 +87,8 @@ public class Gun : MonoBehaviour
     }
     void OnDisable()
     {
-        // Only player guns unsubscribe here; non-player guns already dropped these events in
-        // Start.
+        // Only player guns (and guns not started yet) unsubscribe here; non-player guns already
+        // dropped these events in Start.
         if (isPlayer)
         {
             EventManager.OnCameraPitchChanged -= EventManager_OnCameraPitchChanged;
@@ -97,7 +102,7 @@ public class Gun : MonoBehaviour
 
     void Start()
     {
-        desiredY = transform.localEulerAngles.y;
+        desiredY = transform.eulerAngles.y;
 
         Transform player = EventManager.RequestPlayer();
         // If no player is reported, the gun counts as a player gun. Other guns drop the camera and
@@ -130,7 +135,7 @@ public class Gun : MonoBehaviour
 
         if (target == null)
         {
-            desiredY = transform.localEulerAngles.y;
+            desiredY = transform.eulerAngles.y;
             desiredX = transform.localEulerAngles.x;
             startY = transform.localEulerAngles.y;
             canAttackAngle = true;
@@ -252,9 +257,10 @@ public class Gun : MonoBehaviour
     {
         startY = transform.localEulerAngles.y;
         // Example: a limit of (-40, 40) at startY 0 gives (320, 40), which is inverted because the
-        // arc crosses 0/360. At startY 90 the same limit gives (50, 130).
-        float xLimit = (startY > -0.01f && startY < 0.01f) ? 360 + limit.x : startY + limit.x;
-        RotationLimit = new Vector2(xLimit, startY + limit.y);
+        // arc crosses 0/360. At startY 90 the same limit gives (50, 130), and at startY 20 it gives
+        // (340, 60): both ends are kept within 0..360.
+        float xLimit = (startY > -0.01f && startY < 0.01f) ? 360 + limit.x : Mathf.Repeat(startY + limit.x, 360);
+        RotationLimit = new Vector2(xLimit, Mathf.Repeat(startY + limit.y, 360));
 
         inverted = RotationLimit.x > RotationLimit.y;
 
@@ -311,6 +317,8 @@ public class Gun : MonoBehaviour
                     desiredY = Mathf.Clamp(ang, RotationLimit.x, RotationLimit.y);
                     canAttackAngle = desiredY > RotationLimit.x && desiredY < RotationLimit.y;
                 }
+                // Back to world yaw, which Update turns the gun to.
+                desiredY += Parent.eulerAngles.y;
             }
             else
             {
@@ -333,7 +341,7 @@ public class Gun : MonoBehaviour
             // Slerp clamps its factor, and Time.deltaTime * 150 is above 1 at usual frame rates,
             // so this normally snaps straight to the target.
             transform.rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 150f);
-            desiredY = transform.localEulerAngles.y;
+            desiredY = transform.eulerAngles.y;
         }
     }
 

@@ -137,9 +137,16 @@ using UnityEngine;
 			}
 			else
 			{
-				// FindObjectOfType returns null with no Enemy in the scene, so .transform would
-				// throw.
-				SetTarget( FindObjectOfType<Enemy>().transform );
+				// With no Enemy in the scene there is nothing to home on, so the missile goes.
+				Enemy first = FindObjectOfType<Enemy>();
+				if( first != null )
+				{
+					SetTarget( first.transform );
+				}
+				else
+				{
+					SelfDestruct();
+				}
 			}
 		}
 

@@ -41,18 +41,16 @@ public class IsShipVisibleListener : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only one handler is ever attached at a time, matching the current state, so only that one is
-    /// detached.
+    /// Only one handler is ever attached at a time, but the state may already have flipped when a
+    /// swap calls this, so both are detached.
     /// </summary>
     void ResetShip()
     {
         if (curShip == null)
             return;
 
-        if (VisibilityState)
-            curShip.BecameInVisible -= IsInvisible;
-        else
-            curShip.BecameVisible -= IsVisible;
+        curShip.BecameInVisible -= IsInvisible;
+        curShip.BecameVisible -= IsVisible;
     }
 
     void ToggleVisibility()

@@ -58,7 +58,7 @@ public class PathShell : Projectile
             float yPointHeight = yPoint - baseHeight;
             //Get the direction of the target
 
-            Vector3 dirToTarget = (target - start).normalized;
+            Vector3 dirToTarget = (new Vector3(target.x, 0, target.z) - new Vector3(start.x, 0, start.z)).normalized;
             // Fraction of the authored length at which this waypoint sits, taken from its local x.
             float distPoint = point.x / baseDistance;
             localPoints[i] = new Vector3(start.x + dirToTarget.x * baseDistance * distanceRatio * distPoint,
@@ -97,7 +97,7 @@ public class PathShell : Projectile
             float yPoint = point.y;
             float yPointHeight = yPoint - baseHeight;
             //Get the direction of the target
-            Vector3 dirToTarget = (target - start).normalized;
+            Vector3 dirToTarget = (new Vector3(target.x, 0, target.z) - new Vector3(start.x, 0, start.z)).normalized;
             float distPoint = point.x / baseDistance;
             Path.wps[i] = new Vector3(start.x + dirToTarget.x * baseDistance * distanceRatio * distPoint,
                                           baseHeight + yPointHeight * distanceRatio,

@@ -11,10 +11,18 @@ public class PlayerFireable : Fireable
     Transform curTarget;
     DifficultyType difficulty;
     Vector2 screenPos = Vector2.zero;
+    bool started;
 
     void OnEnable()
     {
         EventManager.OnPickup += EventManager_OnPickup;
+        // Start subscribes these the first time; a later enable restores what OnDisable dropped.
+        if (started && Controllable)
+        {
+            EventManager.OnTargetChanged += EventManager_OnTargetChanged;
+            EventManager.OnFireInput += FireCommand;
+            EventManager.OnCameraYawChanged += EventManager_OnCameraYawChanged;
+        }
     }
 
     protected override void Start()
@@ -23,8 +31,8 @@ public class PlayerFireable : Fireable
 
         EventManager.RequestTargettingPosition(SetTargettingPosition);
 
-        // OnDisable unsubscribes based on the value of Controllable at that time, so both must see
-        // the same value.
+        // OnDisable and OnEnable subscribe based on the value of Controllable at that time, so all
+        // must see the same value.
         if (Controllable)
         {
             EventManager.OnTargetChanged += EventManager_OnTargetChanged;
@@ -47,6 +55,7 @@ public class PlayerFireable : Fireable
         }
 
         difficulty = (DifficultyType)Singleton<LoadInScenes>.Instance.Difficulty;
+        started = true;
     }
 
     void OnDisable()

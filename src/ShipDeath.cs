@@ -146,12 +146,12 @@ public class ShipDeath : Death
         }
 
         // Once tilted past the random threshold, rolling stops and descent scales with ship size,
-        // e.g. size 40 sinks twice the base rate.
+        // e.g. size 40 sinks twice the base rate; the size is the one CheckShipDepth measures with.
         if ((SinkOnSide == 1 && currentRotation < -sinkWhenReachedRotation && currentRotation < 0)
             || (SinkOnSide == 2 && currentRotation > sinkWhenReachedRotation))
         {
             rotate = false;
-            shipYside = Time.deltaTime * SinkSpeed * (shipRoot.ShipSize / 20);
+            shipYside = Time.deltaTime * SinkSpeed * (shipSize / 20);
 
             if (SinkForwardsOrBackwards == 1)
                 sinkSide = -0.3f;

@@ -117,8 +117,8 @@ public class Targetting : MonoBehaviour
                 if(h == null)
                 {
                     // Health may sit on a parent rather than on the root, so the parent chain is
-                    // searched as a fallback.
-                    h = hit.collider.gameObject.GetComponentInParent<Health>();
+                    // searched as a fallback, and kept for Update's tracker.
+                    h = curHealth = hit.collider.gameObject.GetComponentInParent<Health>();
                 }
                     
                 if(h != null)

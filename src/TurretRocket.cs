@@ -42,9 +42,13 @@ public class TurretRocket : Projectile
         if (Newtarget != null)
         {
             boundsBox = Newtarget.GetComponentInParent<BoundsBox>();
-            // Without a target the base setup is skipped, so damage, owner and callback keep their
-            // values from the previous use.
             base.SetProjectile(_target, targetPos, dam, useDamageRadius, onHitCallback);
+        }
+        else
+        {
+            // Without a target the rocket itself is the start, so damage, radius and callback are
+            // still this shot's.
+            base.SetProjectile(transform, targetPos, dam, useDamageRadius, onHitCallback);
         }
         transform.LookAt(targetPos);
     }

@@ -283,6 +283,71 @@ public class CombatTests : GameTest
         EngineLoop.Frames(55);
         EventManager.FireInput();
         Assert.Equal(2, Arena.Flying<StraightShell>().Length);
+
+        // on a ship turned to 90 the arc turns with it
+        Player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        EventManager.CameraYawChanged(150);
+        EngineLoop.Frames(40);
+        Assert.Equal(150f, gun.transform.eulerAngles.y, 1);
+    }
+
+    [Fact]
+    public void APlayerGunDisabledAndEnabledAgainStillTurnsAndFires()
+    {
+        Boot();
+        Arena.Duel(Arena.Shell<StraightShell>("Flak"));
+        Fireable fireable = Player.GetComponent<Fireable>();
+        fireable.enabled = false;
+        fireable.enabled = true;
+
+        EventManager.CameraYawChanged(30);
+        EngineLoop.Frames(10);
+        Assert.Equal(30f, fireable.Guns[0].transform.eulerAngles.y, 1);
+        EventManager.FireInput();
+        Assert.Single(Arena.Flying<StraightShell>());
+    }
+
+    [Fact]
+    public void AnEnemyGunEnabledAgainKeepsOffThePlayersCameraPitch()
+    {
+        Boot();
+        Enemy enemy = Arena.Duel(Arena.Shell<StraightShell>("Flak"));
+        Gun gun = enemy.GetComponent<Fireable>().Guns[0];
+        gun.Barrels = new[] { Arena.Child(gun.gameObject, "Barrel") };
+        gun.PitchLimit = new Vector2(-10, 10);
+        enemy.gameObject.SetActive(false);
+        enemy.gameObject.SetActive(true);
+
+        EventManager.CameraPitchChanged(-7.5f);
+        Assert.Equal(0f, gun.Barrels[0].transform.localEulerAngles.x);
+    }
+
+    [Fact]
+    public void AnEnemyTurnedAtSpawnKeepsItsGunAlongItsHull()
+    {
+        Boot();
+        Arena.Build();
+        Arena.Player();
+        Enemy enemy = Arena.Enemy<Enemy>(new Vector3(0, 0, 100));
+        enemy.transform.rotation = Quaternion.Euler(0, 90, 0);
+        EngineLoop.Frames(30);
+        Assert.Equal(90f, enemy.GetComponent<Fireable>().Guns[0].transform.eulerAngles.y, 1);
+    }
+
+    [Fact]
+    public void AGunLimitedFromATurnedStartKeepsItsArcAcrossNorth()
+    {
+        Boot();
+        Gun gun = Arena.Child(new GameObject("Hull"), "Turret").AddComponent<Gun>();
+        gun.transform.localEulerAngles = new Vector3(0, 20, 0);
+        gun.HasRotationLimit = true;
+        gun.SetRotationLimit(new Vector2(-40, 40));
+        EngineLoop.Frame();
+
+        gun.Rotate(350);
+        EngineLoop.Frames(10);
+        Assert.Equal(350f, gun.transform.eulerAngles.y, 1);
+        Assert.True(gun.CanAttack(0));
     }
 
     [Fact]
@@ -331,6 +396,26 @@ public class CombatTests : GameTest
         Assert.True(shell.gameObject.activeSelf);
         EngineLoop.Frames(250);
         Assert.False(shell.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PathShellFiredFromAHillStillLandsOnTheTarget()
+    {
+        Boot();
+        GameObject lob = Arena.Prefab("Lob", typeof(Rigidbody), typeof(DOTweenPath), typeof(PathShell));
+        PathShell path = lob.GetComponent<PathShell>();
+        path.Path = lob.GetComponent<DOTweenPath>();
+        path.Path.wps.AddRange(new[] { Vector3.zero, new Vector3(10, 10, 0), new Vector3(20, 0, 0) });
+        path.baseDistance = 20;
+        path.baseDuration = 1;
+        Enemy enemy = Arena.Duel(Arena.Asset(lob));
+        enemy.transform.position = new Vector3(0, 60, 100);
+        Arena.Attack(enemy, Player);
+
+        PathShell shell = Arena.Flying<PathShell>().Single();
+        EngineLoop.Frames(260);
+        Assert.Equal(0f, shell.transform.position.x, 1);
+        Assert.Equal(0f, shell.transform.position.z, 0);
     }
 
     [Fact]
@@ -402,6 +487,22 @@ public class CombatTests : GameTest
     }
 
     [Fact]
+    public void AHomingMissileWithNoEnemyToFindGoesBackToThePool()
+    {
+        Boot();
+        Arena.Build();
+        Arena.SetShell(ProjectileType.HomingMissile, Arena.Asset(Arena.Prefab("Missile", typeof(Rigidbody), typeof(HomingProjectile))));
+        Arena.Player(go => Arena.Launcher(go, SpecialType.Missile, ProjectileType.HomingMissile));
+        EngineLoop.Frames(2);
+        Account.Instance.SpecialPowerAmounts[SpecialType.Missile] = 1;
+
+        EventManager.SpecialClicked(SpecialType.Missile, 1);
+        HomingProjectile m = Arena.Flying<HomingProjectile>().Single();
+        EngineLoop.Frames(115);
+        Assert.False(m.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void SpecialTurretFiresGrenadesAtTheNearestEnemyDuringItsWindowThenCoolsDown()
     {
         Boot();
@@ -460,6 +561,25 @@ public class CombatTests : GameTest
         EngineLoop.Frames(50);
         Assert.True(Vector3.Dot(first.transform.forward, (enemy.transform.position - first.transform.position).normalized) > 0.99f);
         Assert.Equal(20f, first.Speed, 1);
+    }
+
+    [Fact]
+    public void ARocketFiredAfterTheTurretLostItsTargetCarriesThisVolleysDamage()
+    {
+        Boot();
+        Arena.Build();
+        Arena.Turret(TurretType.HomingRocket_1, Arena.Asset(Arena.Prefab("Rocket", typeof(Rigidbody), typeof(TurretRocket))), 2);
+        Arena.Player();
+        Enemy enemy = Arena.Enemy<Enemy>(new Vector3(0, 0, 100));
+        EngineLoop.Frames(60);
+
+        EventManager.SpecialTurreFire();
+        EngineLoop.Frame();
+        enemy.transform.position = new Vector3(0, 0, 400);
+        EngineLoop.Frames(10);
+        TurretRocket[] rockets = Arena.Flying<TurretRocket>();
+        Assert.Equal(2, rockets.Length);
+        Assert.All(rockets, r => Assert.Equal(30f, r.damage));
     }
 
     [Fact]
@@ -659,5 +779,82 @@ public class CombatTests : GameTest
         prop.RecoverHealth(50);
         prop.TakeDamage(50);
         Assert.Equal(2, deaths);
+    }
+
+    [Fact]
+    public void AShipOfNoMeasuredSizeStillSinksOnItsSideToTheEnd()
+    {
+        Boot();
+        GameObject hull = new GameObject("Hull");
+        hull.AddComponent<Ship>();
+        ShipDeath death = hull.AddComponent<ShipDeath>();
+        EngineLoop.Frames(2);
+        bool done = false;
+
+        Random.InitState(1); // sinks on its side, with no pitch
+        death.DoDeath(() => done = true);
+        for (int i = 0; i < 5000 && !done; i++) EngineLoop.Frame();
+        Assert.True(done);
+    }
+
+    static IsShipVisibleListener Unit(string name)
+    {
+        GameObject unit = new GameObject(name);
+        unit.AddComponent<Health>();
+        return Arena.Child(unit, "Model").AddComponent<IsShipVisibleListener>();
+    }
+
+    [Fact]
+    public void ShipModelsSwappedOnVisibilityGoBackToThePoolWithoutTheirListener()
+    {
+        Boot();
+        Arena.Build();
+        GameObject model = Arena.Asset(Arena.Prefab("Ship", typeof(IsShipVisible)));
+        GameObject placeholder = Arena.Asset(Arena.Prefab("Placeholder", typeof(IsShipVisible)));
+        IsShipVisibleListener a = Unit("A");
+        IsShipVisibleListener b = Unit("B");
+        EngineLoop.Frame();
+
+        a.SetShipPrefabs(model, placeholder, null);
+        IsShipVisible first = a.GetComponentInChildren<IsShipVisible>();
+        first.OnBecameVisible();
+        IsShipVisible shown = a.GetComponentInChildren<IsShipVisible>();
+        b.SetShipPrefabs(model, placeholder, null);
+        Assert.Same(first, b.GetComponentInChildren<IsShipVisible>());
+        shown.OnBecameInvisible();
+        Assert.False(a.VisibilityState);
+
+        // the placeholder now stands for B alone
+        first.OnBecameVisible();
+        Assert.True(b.VisibilityState);
+        Assert.False(a.VisibilityState);
+    }
+
+    [Fact]
+    public void ExhaustSmokeIsCountedAndReportedAcrossEveryExhaust()
+    {
+        Boot();
+        System.Action<object, string, object> field = (o, name, value) =>
+            o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(o, value);
+        GameObject smoke = Arena.Asset(Arena.Prefab("Smoke", typeof(ParticleSystem), typeof(PoolableEffect)));
+        GameObject car = new GameObject("Car");
+        car.SetActive(false);
+        PoolableEffectHandler[] exhausts = new PoolableEffectHandler[2];
+        for (int i = 0; i < 2; i++)
+        {
+            exhausts[i] = Arena.Child(car, "Exhaust" + i).AddComponent<PoolableEffectHandler>();
+            field(exhausts[i], "_pool", Arena.Child(car, "Pool" + i).AddComponent<WelbeVel.Pool.Impl.QueuePool>());
+            field(exhausts[i], "_prefab", smoke.GetComponent<PoolableEffect>());
+            field(exhausts[i], "_capacity", 1);
+        }
+        CarEffects effects = car.AddComponent<CarEffects>();
+        field(effects, "_exhaustSmokes", exhausts);
+        car.SetActive(true);
+        Assert.False(effects.IsPlaying(CarEffects.EffectType.ExhaustSmoke));
+
+        effects.Play(CarEffects.EffectType.ExhaustSmoke);
+        EngineLoop.Frame();
+        Assert.Equal(2, effects.GetCountAlive(CarEffects.EffectType.ExhaustSmoke));
+        Assert.True(effects.IsPlaying(CarEffects.EffectType.ExhaustSmoke));
     }
 }

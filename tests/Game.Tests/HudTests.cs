@@ -304,5 +304,17 @@ public class HudTests : GameTest
         Assert.Same(enemy.transform, target());
         Assert.True(targetting.TargetHealth.gameObject.activeSelf);
         Assert.Equal(Color.red, crosshair.color);
+
+        // a unit whose Health sits on its hull below the root stays locked with its tracker
+        enemy.transform.position = new Vector3(0, 0, 300);
+        GameObject unit = new GameObject("Unit");
+        unit.transform.position = new Vector3(0, 0, 60);
+        GameObject hull = Arena.Child(unit, "Hull");
+        hull.layer = LayerMask.NameToLayer("Enemy");
+        hull.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+        hull.AddComponent<Health>();
+        EngineLoop.Frames(3);
+        Assert.Same(unit.transform, target());
+        Assert.True(targetting.TargetHealth.gameObject.activeSelf);
     }
 }

@@ -249,6 +249,19 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void WithTheTouchControlsHiddenTheCameraHoldsItsYaw()
+    {
+        Boot();
+        PlayerWorld.Catalogue();
+        PlayerWorld.Spawn(Vector3.zero);
+        PlayerWorld.Controls.TouchControlsScreen.SetActive(false);
+
+        float yaw = PlayerWorld.Camera.yaw;
+        EngineLoop.Frames(50);
+        Assert.Equal(yaw, PlayerWorld.Camera.yaw, 1);
+    }
+
+    [Fact]
     public void MechLegsTurnTowardsABackwardWalkOnEitherSide()
     {
         Boot();
@@ -349,6 +362,15 @@ public class PlayerTests : GameTest
         EngineLoop.Frames(30);
         Assert.True(Mathf.Abs(Mathf.DeltaAngle(0, shop.transform.eulerAngles.y)) > 30f);
         Assert.Equal(8f, Vector3.Distance(Vector3.up * 2, shop.transform.position), 3);
+
+        // at the default drag a slow frame (a 0.06 s step) still lets the flick die down
+        touch.drag = 50;
+        Time.timeScale = 3;
+        touch.OnDrag(new PointerEventData(null) { delta = new Vector2(100, 0) });
+        EngineLoop.Frames(30);
+        float settled = shop.transform.eulerAngles.y;
+        EngineLoop.Frames(10);
+        Assert.Equal(settled, shop.transform.eulerAngles.y, 1);
     }
 
     static void EnemyDies(Vector3 at)
