@@ -27,8 +27,7 @@ public class EndlessFinishUI : MissionFinishUI
         if(RepairVideo != null)
         {
             RepairVideo.Interactable = true;
-            // The listener is added on every enable and never removed here, so repeated enables
-            // stack repair handlers.
+            // Added on every enable and removed on disable, so the button holds one repair handler.
             RepairVideo.onClick.AddListener(OnRepairClick);
             RepairPulse.SetActive(true);
         }
@@ -72,6 +71,11 @@ public class EndlessFinishUI : MissionFinishUI
     void OnDisable()
     {
         Account.Instance.OnChanged -= OnAccountChanged;
+
+        if (RepairVideo != null)
+        {
+            RepairVideo.onClick.RemoveListener(OnRepairClick);
+        }
     }
 
     protected void OnAccountChanged()
@@ -122,8 +126,8 @@ public class EndlessFinishUI : MissionFinishUI
 
                 PulseEffect(CurrentCurrency, Account.Instance.SoftCurrency, Account.Instance.HardCurrency, Speed * 3);
                 break;
-            // Failed: only displays a breakdown, softTotal = base + bonus + drops + kills -
-            // repair. Nothing is credited in this branch.
+            // Failed: only displays a breakdown, softTotal = base + bonus + drops - repair, where
+            // base already holds the kills. Nothing is credited in this branch.
             case eFailType.Failed:
 
                 CurrentCurrency.CashText.text = Account.Instance.SoftCurrency.ToString();
@@ -146,7 +150,7 @@ public class EndlessFinishUI : MissionFinishUI
                 SetBarStats(ItemDropsBar, Speed * 3, _itemDropsMoney, _itemDropsGold, false);
                 SetBarStats(RepairBar, Speed * 4, _repairCost, 0, true);
 
-                var softTotal = totalCurrency + softBonus + _itemDropsMoney - _repairCost + _unitsDestroyed;
+                var softTotal = totalCurrency + softBonus + _itemDropsMoney - _repairCost;
                 var hardTotal = totalGoldCurrency + hardBonus + _itemDropsGold;
                 SetBarStats(TotalBar, Speed * 5, softTotal, hardTotal, false);
                 break;

@@ -232,8 +232,7 @@ public class EndlessManager : MonoBehaviour
 
     private void EventManager_OnEnemyKilled(Transform item)
     {
-        // Each kill also schedules another spawn pass, which keeps refilling the field while the
-        // timeline still has entries.
+        // A kill from five alive restarts the spawn passes, which had stopped at five.
         enemyCounter = Mathf.Max(0, enemyCounter - 1);
         currentWaveStats.Kills++;
 
@@ -242,7 +241,7 @@ public class EndlessManager : MonoBehaviour
         {
             WaveFinished();
         }
-        else
+        else if (enemyCounter == 4)
         {
             StartCoroutine(SpawnEnemies());
         }
@@ -330,7 +329,8 @@ public class EndlessManager : MonoBehaviour
                 timeline.Add(Enemies[highestPossibleEnemy + 1]);
         }
 
-        // and finally we start spawning
+        // and finally we start spawning, in place of the passes of an earlier wave
+        StopAllCoroutines();
         StartCoroutine(SpawnEnemies());
 
         // notify that new wave has started

@@ -56,7 +56,7 @@ public class LeaderboardHighscore : MonoBehaviour
 	private void Start()
 	{
 		if(PostScoreOnStart)
-			PostScore();
+			PostScore(EndlessManager.Instance.TotalWaveStats.Kills);
 	}
 
     public void LogIn()
@@ -81,15 +81,15 @@ public class LeaderboardHighscore : MonoBehaviour
 		Social.ShowLeaderboardUI();
 	}
 
-	private void PostScore()
+	private void PostScore(int kills)
 	{
 		string leaderboardID = GetLeaderboardID();
 
 		if (!Social.localUser.authenticated)
 		{
-			// Kills are saved locally when not signed in so a later fetch can compare and repost
-			// them.
-			SecurePlayerPrefs.SetInt ("EndlessKills", EndlessManager.Instance.TotalWaveStats.Kills);
+			// The best kills are saved locally when not signed in so a later fetch can compare and
+			// repost them.
+			SecurePlayerPrefs.SetInt ("EndlessKills", Mathf.Max(SecurePlayerPrefs.GetInt ("EndlessKills", 0), kills));
 		}
 
 		if (string.IsNullOrEmpty(leaderboardID))
@@ -99,7 +99,7 @@ public class LeaderboardHighscore : MonoBehaviour
 		
 		// The report is sent even when no ID was found or the user is not authenticated; only the
 		// log marks the empty ID.
-		Social.ReportScore(EndlessManager.Instance.TotalWaveStats.Kills, leaderboardID, (bool success) => 
+		Social.ReportScore(kills, leaderboardID, (bool success) => 
 		{
 			Debug.Log("Post score success: " + success);
 		});
@@ -141,7 +141,7 @@ public class LeaderboardHighscore : MonoBehaviour
 				// Reposts only when the locally saved kills beat the stored leaderboard value.
 				if (savedKills > data.PlayerScore.value)
 				{
-					PostScore ();
+					PostScore (savedKills);
 				}
 			});
 

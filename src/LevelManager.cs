@@ -104,7 +104,7 @@ public class LevelManager : MonoBehaviour {
                 currentLevel = 29;
                 break;
             case 7:
-                currentLevel = 35;
+                currentLevel = 36;
                 break;
         }
     }
@@ -194,8 +194,8 @@ public class LevelManager : MonoBehaviour {
             {
 
                 // Stored value is the difficulty plus one, so 0 means nothing unlocked for that
-                // level.
-                _difficultyUnlocked[campaignLevels[i]] = (int)difficulty + 1;
+                // level; a lower difficulty never takes back a higher one.
+                _difficultyUnlocked[campaignLevels[i]] = Mathf.Max(_difficultyUnlocked[campaignLevels[i]], (int)difficulty + 1);
                 
             } else {
 

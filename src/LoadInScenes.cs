@@ -299,6 +299,8 @@ public class LoadInScenes : Singleton<LoadInScenes>
     /// </summary>
     private IEnumerator ProcessSceneLoading()
     {
+        // Cleared while this batch loads, so an earlier batch's flag cannot start the game early.
+        CanStartGame = false;
         // When an ad can be shown the loading screen uses LoadFake instead of the usual loading
         // screen.
         if(Singleton<Account>.Instance.CanShowAd)

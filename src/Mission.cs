@@ -213,10 +213,13 @@ public class Mission : MonoBehaviour
         }
     }
     /// <summary>
-    /// Failing any objective ends the whole mission and stops updates.
+    /// Failing any objective ends the whole mission and stops updates; once the mission has ended
+    /// nothing fails it again.
     /// </summary>
     void OnObjectiveFail()
     {
+        if (!active) return;
+
         Objectives[CurrentObjectiveIndex].ObjectiveSuccess -= OnObjectiveSuccess;
         Objectives[CurrentObjectiveIndex].ObjectiveFail -= OnObjectiveFail;
 

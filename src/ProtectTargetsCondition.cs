@@ -71,6 +71,9 @@ public class ProtectTargetsCondition : ObjectiveCondition
 
     void TargetsReachedDestination(Transform target)
     {
+        if (!_active)
+            return;
+
         if (targets.FirstOrDefault((x) => { return x == target; }) == null)
         {
             return;

@@ -184,21 +184,11 @@ public class SpawnerObjective : MonoBehaviour
         StartCoroutine(SpawnTimer(StartSpawningAfter));
     }
 
-    /// <summary>
-    /// Kill completion fires whenever the live weight is 0, including before the first spawn, so
-    /// OnObjectiveComplete can run every frame.
-    /// </summary>
     void Update()
     {
         if (TanksTargetPlayer)
         {
             GetTargetPlayer();
-        }
-
-        // complete select
-        if ((currentWeight == 0 && CompleteObjectiveOnKillsMade) || (CompleteObjectiveOnKillsMade && killCount == CompleteObjectiveKillAmount))
-        {
-            OnObjectiveComplete();
         }
     }
 
@@ -392,8 +382,8 @@ public class SpawnerObjective : MonoBehaviour
                     lastSpawnTime = Time.time;
                 }
 
-                // Reaching zero live weight ends the kill condition right away.
-                if (currentWeight == 0 && CompleteObjectiveOnKillsMade)
+                // Reaching zero live weight or the kill amount ends the kill condition right away.
+                if ((currentWeight == 0 || killCount == CompleteObjectiveKillAmount) && CompleteObjectiveOnKillsMade)
                 {
                     MissionEvents.ClearEnableGameObjectsCondition();
                 }

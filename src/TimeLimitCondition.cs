@@ -42,7 +42,7 @@ public class TimeLimitCondition : ObjectiveCondition
             {
                 GlobalConditionSuccess();
             }
-            else if (GlobalConditionFail != null)
+            else if (!successOnZero && GlobalConditionFail != null)
             {
                 GlobalConditionFail();
             }
@@ -51,7 +51,7 @@ public class TimeLimitCondition : ObjectiveCondition
             {
                 ConditionSuccess();
             }
-            else if (ConditionFail != null)
+            else if (!successOnZero && ConditionFail != null)
             {
                 ConditionFail();
             }

@@ -237,6 +237,8 @@ public class EndlessTests : GameTest
         // budget 2 takes the weight-2 enemy; wave 2 is a boss wave, adding the first locked type;
         // enemy stats grow by a half per wave (StatsIncreasePerLevel 50)
         EndlessAI next = EndlessWorld.NextEnemy();
+        EngineLoop.Frames(200);
+        Assert.Single(EndlessWorld.Enemies());
         EndlessAI boss = EndlessWorld.NextEnemy();
         Assert.Equal((TankType)1, next.TankType);
         Assert.Equal((TankType)2, boss.TankType);
@@ -283,6 +285,7 @@ public class EndlessTests : GameTest
     public void DecliningTheRepairEndsTheRunAndTheLeaderboardKeepsTheKills()
     {
         Boot();
+        SecurePlayerPrefs.SetInt("EndlessKills", 3);
         MechPlayer player = EndlessWorld.Build(3);
         LeaderboardHighscore board = PlayerWorld.Child(EndlessWorld.Failed.gameObject, "Leaderboard").AddComponent<LeaderboardHighscore>();
         board.LeaderboardIDs = new[] { new LeaderboardHighscore.LeaderboardData { LeaderBoardID = "endless" } };
@@ -304,7 +307,10 @@ public class EndlessTests : GameTest
         EndlessWorld.Events.WaveFailedAnimationFinished();
         EngineLoop.Frame();
         Assert.Equal(1, EndlessWorld.Manager.TotalWaveStats.Kills);
-        Assert.Equal(1, SecurePlayerPrefs.GetInt("EndlessKills", 0));
+        // the best run saved stays; the breakdown counts the kill once: (150 + 10) * 1.5
+        Assert.Equal(3, SecurePlayerPrefs.GetInt("EndlessKills", 0));
+        EngineLoop.Frames(400);
+        Assert.Equal("+ 240", EndlessWorld.Failed.TotalBar.CashText.text);
         Assert.True(board.NotLoggedInState.activeSelf);
         Assert.False(board.LoggedInState.activeSelf);
         Assert.Equal("Walker", board.TankName.text);
@@ -329,5 +335,16 @@ public class EndlessTests : GameTest
         EndlessWorld.Kill(alive[0]);
         Assert.Equal(200f, EndlessWorld.NextEnemy().transform.position.z);
         Assert.Equal(5, EndlessWorld.Enemies().Length);
+    }
+
+    [Fact]
+    public void AKillBeforeFiveAreAliveKeepsTheSpawnsFiveSecondsApart()
+    {
+        Boot();
+        EndlessWorld.Build(9);
+        EndlessWorld.Kill(EndlessWorld.NextEnemy());
+        EndlessWorld.NextEnemy();
+        EngineLoop.Frames(200);
+        Assert.Single(EndlessWorld.Enemies());
     }
 }

@@ -83,6 +83,7 @@ public class FlowTests : GameTest, IDisposable
 
         loads.Clear();
         EventManager.RestartMission();
+        Assert.False(LoadInScenes.Instance.CanStartGame);
         EngineLoop.Frames(100);
         Assert.Equal(new[] { "Essentials", "VictoryAnimation", "DefeatAnimation", "Mission28" }, loads);
         Assert.True(Loaded("Level_Scene", "Mission28"));
@@ -250,6 +251,8 @@ public class FlowTests : GameTest, IDisposable
         Assert.True(LevelManager.Instance.DidJustComplete());
         Assert.Equal(2, LevelManager.Instance.GetDifficultyUnlocked(1));
         Assert.Equal(4, PlayerPrefs.GetInt("AskToRate"));
+        // Finishing it again on easy keeps hard open.
+        Complete(0, 3, 0);
 
         Restart();
         Assert.Equal(2, LevelManager.Instance.GetDifficultyUnlocked(3));
