@@ -162,9 +162,9 @@ public class Mission : MonoBehaviour
         globalObjective = new GlobalMissionObjective(GlobalConditions);
         globalObjective.Begin();
 
-        StartCurrentObjective();
-
         active = true;
+
+        StartCurrentObjective();
 
         MissionEvents.MissionBegin();
     }
@@ -177,11 +177,14 @@ public class Mission : MonoBehaviour
             globalObjective.UpdateObjective();
         }
     }
+    /// <summary>
+    /// Hooked before Begin, so an objective already met or lost as it begins still ends in turn.
+    /// </summary>
     void StartCurrentObjective()
     {
-        Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
         Objectives[CurrentObjectiveIndex].ObjectiveSuccess += OnObjectiveSuccess;
         Objectives[CurrentObjectiveIndex].ObjectiveFail += OnObjectiveFail;
+        Objectives[CurrentObjectiveIndex].Begin(ref globalObjective);
     }
     /// <summary>
     /// Handlers are removed before advancing so a stale objective cannot trigger the next step.
