@@ -14,9 +14,9 @@ public static class ScrollRectExtensions
 	public static IEnumerator ScrollTo(this ScrollRect p_scrollRect, float p_endPosition, float p_duration, float p_startPosition = -1, SimpleMethod p_method = null)
    {
 		float t = 0f;
-		float normalizedPosition = (p_scrollRect.vertical ? p_scrollRect.verticalNormalizedPosition : p_scrollRect.horizontalNormalizedPosition);
-		// -1 means start from the current normalized position; any other value is taken as the
-		// start.
+		float normalizedPosition = (p_scrollRect.vertical ? p_scrollRect.verticalNormalizedPosition : 1f - p_scrollRect.horizontalNormalizedPosition);
+		// -1 means start from the current normalized position (read mirrored when horizontal, as it is
+		// written below); any other value is taken as the start.
 		float start = p_startPosition == -1 ? normalizedPosition : p_startPosition;
 
 		// Vertical
@@ -52,12 +52,12 @@ public static class ScrollRectExtensions
    public static void ScrollToMax(this ScrollRect p_scrollRect)
    {
 		// Vertical
-		float normalizedX = p_scrollRect.vertical ? 1 : 0;
+		float normalizedX = p_scrollRect.vertical ? 0 : 1;
 
 		// Horizontal 
-		float normalizedY = p_scrollRect.vertical ? 0 : 1;
+		float normalizedY = p_scrollRect.vertical ? 1 : 0;
 
-		// For vertical scrolling x=1, y=0; otherwise x=0, y=1. Only the axis the rect scrolls on
+		// For vertical scrolling x=0, y=1; otherwise x=1, y=0. Only the axis the rect scrolls on
 		// matters.
 		p_scrollRect.normalizedPosition = new Vector2(normalizedX, normalizedY);
    }

@@ -15,16 +15,16 @@ using WelbeVel.UI;
 [RequireComponent(typeof(ScrollRect))]
 public class UIScroll : MonoBehaviour
 {
-    public List<GameObject> scrollItemList = new List<GameObject>();
     [SerializeField]
-    public List<GameObject> _scrollItemList { get { return scrollItemList; } set { } }
+    public List<GameObject> scrollItemList = new List<GameObject>();
+    public List<GameObject> _scrollItemList { get { return scrollItemList; } set { scrollItemList = value; } }
     //sets the minimal required sizes for the object to be when the scroll box is empty.
     public float ScrollSlotSize = -1;
     public float ScrollKeySize = -1;
     public int minimumSlots = 3;
 
     /// <summary>
-    /// Always counts scrollItemList, since the _scrollItemList setter discards what it is given.
+    /// Counts scrollItemList, which the _scrollItemList setter replaces with the list it is given.
     /// </summary>
     protected int _itemCount { get { return _scrollItemList.Count; } }
 
@@ -194,8 +194,8 @@ public class UIScroll : MonoBehaviour
             //Clamp the change in the culled items so that the scrolling doesn't jump too much
             int deltaCulled = itemsCulledAbove - _lastCulledAbove;
             // RepurposeSlot moves one slot per call, so a jump from 3 to 7 is taken as 3 to 4; not
-            // applied on the first pass.
-            if (Mathf.Abs(deltaCulled) > 1 && _lastCulledAbove != -1)
+            // applied on the first pass, nor when the slots are built anew.
+            if (Mathf.Abs(deltaCulled) > 1 && _lastCulledAbove != -1 && !_numItemsNotEqualToRequiredAmount)
             {
                 itemsCulledAbove = _lastCulledAbove + (int)Mathf.Sign(deltaCulled);
             }
@@ -230,8 +230,8 @@ public class UIScroll : MonoBehaviour
         int itemsCulledAbove = Mathf.Clamp(Mathf.FloorToInt(GetScrollRectNormalizedPosition() * (_itemCount - numSlotsVisibleInScrollArea)), 0, Mathf.Clamp(_itemCount - (numSlotsVisibleInScrollArea + 1), 0, Int32.MaxValue));
 
         // Fewer slots are used when the list is shorter than the visible count plus one.
-        int requiredSlotsInLists = Mathf.Min(numSlotsVisibleInScrollArea + 1, _itemCount);
-        InitializeElements(requiredSlotsInLists, itemsCulledAbove, false);
+        requiredSlotsInList = Mathf.Min(numSlotsVisibleInScrollArea + 1, _itemCount);
+        InitializeElements(requiredSlotsInList, itemsCulledAbove, false);
     }
 
     void AdjustContentSize(float size)

@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class SerializeField : Attribute
     {
     }

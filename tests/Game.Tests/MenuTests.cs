@@ -512,6 +512,60 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ListScrollOfFewItemsUsesASlotEachAndTakesANewListAlsoWhileScrolledDown()
+    {
+        RectTransform list = Ui.Rect("List", null, false);
+        ScrollRect scroll = list.gameObject.AddComponent<ScrollRect>();
+        scroll.content = Ui.Rect("Content", list);
+        UIScroll ui = list.gameObject.AddComponent<UIScroll>();
+        ui.ScrollSlotSize = 25;
+        ui.ElementPrefab = new GameObject("Slot");
+        ui.InitialSlide = false;
+        ui.scrollItemList.Add(new GameObject("Item"));
+        list.gameObject.SetActive(true);
+
+        // One item padded to the minimum of three, fewer than the five slots of a full view.
+        Assert.Equal(3, ui.ActiveElements.Count);
+        Assert.Equal(75f, scroll.content.sizeDelta.y);
+
+        System.Collections.Generic.List<GameObject> items = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < 20; i++)
+            items.Add(new GameObject("Item" + i));
+        ui.UpdateElements(items);
+        Assert.Equal(5, ui.ActiveElements.Count);
+        Assert.Equal(500f, scroll.content.sizeDelta.y);
+
+        for (int i = 0; i < 3; i++)
+            scroll.verticalNormalizedPosition = 0.5f - i * 0.01f;
+        ui.UpdateElements(new System.Collections.Generic.List<GameObject> { new GameObject("Item") });
+        Assert.Equal(3, ui.ActiveElements.Count);
+        Assert.Equal(75f, scroll.content.sizeDelta.y);
+    }
+
+    [Fact]
+    public void ScrollRectsGoToTheirEndsAndSlideOnFromWhereTheyAre()
+    {
+        ScrollRect list = Ui.Add<ScrollRect>("List");
+        list.ScrollToMax();
+        Assert.Equal(1f, list.verticalNormalizedPosition);
+        list.ScrollToMin();
+        Assert.Equal(0f, list.verticalNormalizedPosition);
+
+        ScrollRect row = Ui.Add<ScrollRect>("Row");
+        typeof(ScrollRect).GetField("m_Vertical", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, false);
+        row.ScrollToMax();
+        Assert.Equal(1f, row.horizontalNormalizedPosition);
+
+        // A horizontal slide is written mirrored, so 1 is the left end; it starts where the row is.
+        row.horizontalNormalizedPosition = 0.2f;
+        row.StartCoroutine(row.ScrollTo(1, 0.5f));
+        EngineLoop.Frame();
+        Assert.InRange(row.horizontalNormalizedPosition, 0.15f, 0.2f);
+        EngineLoop.Frames(30);
+        Assert.Equal(0f, row.horizontalNormalizedPosition);
+    }
+
+    [Fact]
     public void RateScreenAsksAfterThreeWinsUntilRatedAndNotNowLeavesItsButton()
     {
         Boot();
