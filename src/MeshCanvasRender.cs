@@ -38,7 +38,7 @@ public class MeshCanvasRender : Graphic
 
     /// <summary>
     /// Emits one UI vertex per triangle index for the first hoi indices, centred on the mesh bounds
-    /// and multiplied by lol.
+    /// and multiplied by lol; each three in a row make a triangle.
     /// </summary>
     protected override void OnPopulateMesh(VertexHelper vh)
     {
@@ -61,8 +61,9 @@ public class MeshCanvasRender : Graphic
             vert.uv0 = uv[index];
             vert.normal = normals[index];
 
-            vh.AddVert(vert);
+            quad.Add(vert);
         }
+        vh.AddUIVertexTriangleStream(quad);
     }
     protected override void Awake()
     {

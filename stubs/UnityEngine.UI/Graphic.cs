@@ -119,5 +119,9 @@ namespace UnityEngine.UI
         public void AddVert(UIVertex v)
         {
         }
+
+        public void AddUIVertexTriangleStream(System.Collections.Generic.List<UIVertex> verts)
+        {
+        }
     }
 }

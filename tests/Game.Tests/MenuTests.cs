@@ -297,6 +297,8 @@ public class MenuTests : GameTest
         Ui.Click(group.InActiveButton);
         Assert.Equal(0, clicks);
 
+        // Set twice, the state still raises one click per tap.
+        group.ButtonState = State.Active;
         group.ButtonState = State.Active;
         Assert.True(Ui.Shown(group.ActiveButton) && !Ui.Shown(group.InActiveButton));
         Ui.Click(group.ActiveButton);
@@ -410,11 +412,30 @@ public class MenuTests : GameTest
         EngineLoop.Frame();
         Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
 
-        // A disabled item is not picked up.
+        // Released after it was disabled mid-drag, it stays where it was let go.
+        drag.OnPointerDown(pointer);
         drag.Interactable = false;
+        drag.OnPointerUp(pointer);
+        EngineLoop.Frame();
+        pointer.position = new Vector2(50, 50);
+        EngineLoop.Frame();
+        Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
+
+        // A disabled item is not picked up.
         drag.OnPointerDown(pointer);
         EngineLoop.Frame();
         Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
+
+        // Snapping puts the item's centre under the pointer, not its grab point.
+        drag.Interactable = true;
+        drag.SnapToCursor = true;
+        drag.OnPointerDown(pointer);
+        pointer.position = new Vector2(120, 90);
+        EngineLoop.Frame();
+        Assert.Equal(new Vector3(120, 90, 0), drag.transform.position);
+        drag.OnPointerUp(pointer);
+        EngineLoop.Frame();
+        drag.transform.position = new Vector3(200, 150, 0);
 
         UIDroppable slot = Ui.Add<UIDroppable>("Slot");
         slot.transform.position = new Vector3(201, 150, 0);

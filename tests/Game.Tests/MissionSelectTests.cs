@@ -353,4 +353,23 @@ public class MissionSelectTests : GameTest
         Assert.True(SceneManager.GetSceneByName("GUI").isLoaded);
         Assert.Equal("100%", bar.Text.text);
     }
+
+    [Fact]
+    public void WithoutAnAdTheLoadShowsTheSceneAndSafetyCloseStillClosesTheScreen()
+    {
+        Boot();
+        LoadingScreen screen = LoadingScreen.Instance;
+        SetField(screen, "ad", null);
+        int closed = 0;
+        screen.OnSafetyCloseEvent = new UnityEngine.Events.UnityEvent();
+        screen.OnSafetyCloseEvent.AddListener(() => closed++);
+
+        screen.Load("GUI");
+        EngineLoop.Frames(10);
+        Assert.True(SceneManager.GetSceneByName("GUI").isLoaded);
+
+        screen.SafetyClose();
+        Assert.False(screen.OverLay.activeSelf);
+        Assert.Equal(1, closed);
+    }
 }

@@ -229,6 +229,13 @@ public class TutorialTests : GameTest
         Assert.False(panel.activeSelf);
         Assert.Equal(1, completed);
         Assert.Equal(1, Time.timeScale);
+
+        // A line without text completes at once, and the click after it closes the box.
+        dialogue.ShowDialogue(new DialogueSequence { Dialogues = new[] { new Dialogue { Text = "" } } });
+        EngineLoop.Frames(14);
+        dialogue.OnClick();
+        EngineLoop.Frames(12);
+        Assert.False(panel.activeSelf);
     }
 
     static T Part<T>(GameObject parent, string name) where T : Component

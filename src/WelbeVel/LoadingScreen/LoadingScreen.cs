@@ -10,8 +10,8 @@ namespace WelbeVel.LoadingScreen
 
     /// <summary>
     /// Singleton loading overlay. It loads the next scene in the background but holds activation
-    /// until the ad wrapper reports a close or a failure, then shows the scene after SceneDelay
-    /// real-time seconds.
+    /// until the ad wrapper, if there is one, reports a close or a failure, then shows the scene
+    /// after SceneDelay real-time seconds.
     /// </summary>
     public class LoadingScreen : Singleton<LoadingScreen>
     {
@@ -168,6 +168,8 @@ namespace WelbeVel.LoadingScreen
 
             OverLay.SetActive(true);
             StartCoroutine(LoadScene(levelName));
+            // Without an ad there is no close or fail to wait for.
+            if (ad == null) UnscaledInvoke("ShowScene", SceneDelay);
         }
 
         public void Load(int index)
@@ -180,6 +182,7 @@ namespace WelbeVel.LoadingScreen
                 ad.OnFailCallBack += OnAdFailClosed;
             }
             StartCoroutine(LoadSceneByIndex(index));
+            if (ad == null) UnscaledInvoke("ShowScene", SceneDelay);
         }
 
         IEnumerator LoadSceneByIndex(int index)
@@ -273,8 +276,11 @@ namespace WelbeVel.LoadingScreen
         {
             Debug.Log("FAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAAIL");
             UnscaledInvoke("SafetyClose", SceneDelay);
-            ad.ClearCloseCallBack();
-            ad.ClearFailCallBack();
+            if (ad != null)
+            {
+                ad.ClearCloseCallBack();
+                ad.ClearFailCallBack();
+            }
             isFakeLoading = false;
             if (OnAdClosedEvent != null)
                 OnAdClosedEvent.Invoke();
@@ -296,8 +302,11 @@ namespace WelbeVel.LoadingScreen
             OverLay.SetActive(false);
             BlackOverLay.SetActive(false);
             Time.timeScale = 1;
-            ad.ClearCloseCallBack();
-            ad.ClearFailCallBack();
+            if (ad != null)
+            {
+                ad.ClearCloseCallBack();
+                ad.ClearFailCallBack();
+            }
             if (HeyzapHandler.Instance != null) HeyzapHandler.Instance.HideBannerAd();
             if (OnSafetyCloseEvent != null) OnSafetyCloseEvent.Invoke();
         }

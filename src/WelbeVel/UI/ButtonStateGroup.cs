@@ -70,9 +70,13 @@ namespace WelbeVel.UI
 
             if (useEvent)
             {
-                // Listeners are added on each activation without a check for an existing one.
+                // An existing listener is removed before each activation adds one, so a click
+                // raises OnClick once.
                 if (value)
+                {
+                    button.onClick.RemoveListener(OnButtonClick);
                     button.onClick.AddListener(OnButtonClick);
+                }
                 else
                     button.onClick.RemoveListener(OnButtonClick);
             }

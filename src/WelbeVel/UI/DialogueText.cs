@@ -150,7 +150,7 @@ namespace WelbeVel.UI
         {
             yield return new WaitForSecondsRealtime(TextRate);
 
-            currentIndex++;
+            currentIndex = Mathf.Min(currentIndex + 1, currentDialogue.Dialogues[currentDialogueIndex].Text.Length);
             UpdateText();
 
             if (currentIndex < currentDialogue.Dialogues[currentDialogueIndex].Text.Length)

@@ -152,7 +152,7 @@ namespace WelbeVel.UI
 
             // The coroutine keeps the same PointerEventData, whose position the event system
             // updates while the pointer is held.
-            StartCoroutine(SetDraggedPosition(eventData));
+            StartCoroutine(SetDraggedPosition(eventData, SnapToCursor));
         }
 
         public override void OnPointerEnter(PointerEventData eventData)
@@ -171,11 +171,11 @@ namespace WelbeVel.UI
 
         public override void OnPointerUp(PointerEventData eventData)
         {
+            pointerDown = false;
             if (!Interactable)
                 return;
 
             base.OnPointerUp(eventData);
-            pointerDown = false;
         }
 
         public virtual IEnumerator SetDraggedPosition(PointerEventData eventData, bool p_snapToCursor = false)

@@ -44,6 +44,7 @@ namespace WelbeVel.UI
         }
     }
 
+    [System.Serializable]
     public class ClickEvent : UnityEngine.Events.UnityEvent<PointerEventData>
     {
     }
