@@ -437,6 +437,16 @@ public class MenuTests : GameTest
         EngineLoop.Frame();
         drag.transform.position = new Vector3(200, 150, 0);
 
+        // Snapped in world space, an item keeps its depth in front of the camera.
+        UIDraggable marker = Ui.Add<UIDraggable>("Marker", null, false);
+        marker.UICamera = new GameObject("Camera").AddComponent<Camera>();
+        marker.ScreenType = ScreenType.WorldToScreen;
+        marker.SnapToCursor = true;
+        marker.transform.position = new Vector3(0, 0, 10);
+        marker.gameObject.SetActive(true);
+        marker.OnPointerDown(new PointerEventData(null) { position = marker.UICamera.WorldToScreenPoint(new Vector3(1, 2, 10)) });
+        Assert.InRange((marker.transform.position - new Vector3(1, 2, 10)).magnitude, 0f, 0.001f);
+
         UIDroppable slot = Ui.Add<UIDroppable>("Slot");
         slot.transform.position = new Vector3(201, 150, 0);
         Assert.True(slot.GetComponent<BoxCollider2D>().isTrigger);

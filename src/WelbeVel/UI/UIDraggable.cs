@@ -202,7 +202,7 @@ namespace WelbeVel.UI
 
                     case ScreenType.WorldToScreen:
                         if (p_snapToCursor)
-                            Target.position = UICamera.ScreenToWorldPoint(eventData.position);
+                            Target.position = UICamera.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, -offset.z));
                         if (!p_snapToCursor)
                         {
                             Vector3 screenPosition = new Vector3(eventData.position.x, eventData.position.y, 0) - offset;
