@@ -297,6 +297,8 @@ public class MenuTests : GameTest
         Ui.Click(group.InActiveButton);
         Assert.Equal(0, clicks);
 
+        // Set twice, the state still raises one click per tap.
+        group.ButtonState = State.Active;
         group.ButtonState = State.Active;
         Assert.True(Ui.Shown(group.ActiveButton) && !Ui.Shown(group.InActiveButton));
         Ui.Click(group.ActiveButton);
@@ -410,11 +412,40 @@ public class MenuTests : GameTest
         EngineLoop.Frame();
         Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
 
-        // A disabled item is not picked up.
+        // Released after it was disabled mid-drag, it stays where it was let go.
+        drag.OnPointerDown(pointer);
         drag.Interactable = false;
+        drag.OnPointerUp(pointer);
+        EngineLoop.Frame();
+        pointer.position = new Vector2(50, 50);
+        EngineLoop.Frame();
+        Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
+
+        // A disabled item is not picked up.
         drag.OnPointerDown(pointer);
         EngineLoop.Frame();
         Assert.Equal(new Vector3(200, 150, 0), drag.transform.position);
+
+        // Snapping puts the item's centre under the pointer, not its grab point.
+        drag.Interactable = true;
+        drag.SnapToCursor = true;
+        drag.OnPointerDown(pointer);
+        pointer.position = new Vector2(120, 90);
+        EngineLoop.Frame();
+        Assert.Equal(new Vector3(120, 90, 0), drag.transform.position);
+        drag.OnPointerUp(pointer);
+        EngineLoop.Frame();
+        drag.transform.position = new Vector3(200, 150, 0);
+
+        // Snapped in world space, an item keeps its depth in front of the camera.
+        UIDraggable marker = Ui.Add<UIDraggable>("Marker", null, false);
+        marker.UICamera = new GameObject("Camera").AddComponent<Camera>();
+        marker.ScreenType = ScreenType.WorldToScreen;
+        marker.SnapToCursor = true;
+        marker.transform.position = new Vector3(0, 0, 10);
+        marker.gameObject.SetActive(true);
+        marker.OnPointerDown(new PointerEventData(null) { position = marker.UICamera.WorldToScreenPoint(new Vector3(1, 2, 10)) });
+        Assert.InRange((marker.transform.position - new Vector3(1, 2, 10)).magnitude, 0f, 0.001f);
 
         UIDroppable slot = Ui.Add<UIDroppable>("Slot");
         slot.transform.position = new Vector3(201, 150, 0);
@@ -509,6 +540,60 @@ public class MenuTests : GameTest
         scroll.verticalNormalizedPosition = 0;
         list.gameObject.SetActive(true);
         Assert.Equal(0.5f, scroll.verticalNormalizedPosition);
+    }
+
+    [Fact]
+    public void ListScrollOfFewItemsUsesASlotEachAndTakesANewListAlsoWhileScrolledDown()
+    {
+        RectTransform list = Ui.Rect("List", null, false);
+        ScrollRect scroll = list.gameObject.AddComponent<ScrollRect>();
+        scroll.content = Ui.Rect("Content", list);
+        UIScroll ui = list.gameObject.AddComponent<UIScroll>();
+        ui.ScrollSlotSize = 25;
+        ui.ElementPrefab = new GameObject("Slot");
+        ui.InitialSlide = false;
+        ui.scrollItemList.Add(new GameObject("Item"));
+        list.gameObject.SetActive(true);
+
+        // One item padded to the minimum of three, fewer than the five slots of a full view.
+        Assert.Equal(3, ui.ActiveElements.Count);
+        Assert.Equal(75f, scroll.content.sizeDelta.y);
+
+        System.Collections.Generic.List<GameObject> items = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < 20; i++)
+            items.Add(new GameObject("Item" + i));
+        ui.UpdateElements(items);
+        Assert.Equal(5, ui.ActiveElements.Count);
+        Assert.Equal(500f, scroll.content.sizeDelta.y);
+
+        for (int i = 0; i < 3; i++)
+            scroll.verticalNormalizedPosition = 0.5f - i * 0.01f;
+        ui.UpdateElements(new System.Collections.Generic.List<GameObject> { new GameObject("Item") });
+        Assert.Equal(3, ui.ActiveElements.Count);
+        Assert.Equal(75f, scroll.content.sizeDelta.y);
+    }
+
+    [Fact]
+    public void ScrollRectsGoToTheirEndsAndSlideOnFromWhereTheyAre()
+    {
+        ScrollRect list = Ui.Add<ScrollRect>("List");
+        list.ScrollToMax();
+        Assert.Equal(1f, list.verticalNormalizedPosition);
+        list.ScrollToMin();
+        Assert.Equal(0f, list.verticalNormalizedPosition);
+
+        ScrollRect row = Ui.Add<ScrollRect>("Row");
+        typeof(ScrollRect).GetField("m_Vertical", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(row, false);
+        row.ScrollToMax();
+        Assert.Equal(1f, row.horizontalNormalizedPosition);
+
+        // A horizontal slide is written mirrored, so 1 is the left end; it starts where the row is.
+        row.horizontalNormalizedPosition = 0.2f;
+        row.StartCoroutine(row.ScrollTo(1, 0.5f));
+        EngineLoop.Frame();
+        Assert.InRange(row.horizontalNormalizedPosition, 0.15f, 0.2f);
+        EngineLoop.Frames(30);
+        Assert.Equal(0f, row.horizontalNormalizedPosition);
     }
 
     [Fact]
