@@ -16,6 +16,8 @@ public class IAPShopButton : IAPButtonDefault
 
         if (GarageMenu != null)
         {
+            // Removed first, as the subscription is kept while the button is hidden.
+            GarageMenu.OnItemChanged -= OnItemChanged;
             GarageMenu.OnItemChanged += OnItemChanged;
 
             // Called right away so the button shows the current selection without waiting for a
@@ -24,10 +26,9 @@ public class IAPShopButton : IAPButtonDefault
         }
     }
 
-    protected override void OnDisable()
+    // Kept while the button is hidden for a bought ship, so it shows again for an unbought one.
+    protected virtual void OnDestroy()
     {
-        base.OnDisable();
-
         if (GarageMenu != null)
         {
             GarageMenu.OnItemChanged -= OnItemChanged;
@@ -40,8 +41,7 @@ public class IAPShopButton : IAPButtonDefault
         {
             SetProduct(GarageMenu.CurrentItem.PlayerShipData.IAPId);
 
-            // Hiding the button stops its OnEnable from running again until something else
-            // reactivates it.
+            // Hidden, the button still follows the garage and shows again for an unbought ship.
             gameObject.SetActive(!IAPProduct.IsPurchased);
         }
     }

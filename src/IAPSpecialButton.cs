@@ -17,16 +17,17 @@ public class IAPSpecialButton : IAPButtonSpecialOffer
 
         if (GarageMenu != null)
         {
+            // Removed first, as the subscription is kept while the button is hidden.
+            GarageMenu.OnItemChanged -= OnItemChanged;
             GarageMenu.OnItemChanged += OnItemChanged;
 
             OnItemChanged();
         }
     }
 
-    protected override void OnDisable()
+    // Kept while the button is hidden for a bought ship, so it shows again for an unbought one.
+    protected virtual void OnDestroy()
     {
-        base.OnDisable();
-
         if (GarageMenu != null)
         {
             GarageMenu.OnItemChanged -= OnItemChanged;

@@ -33,14 +33,14 @@ public class ShowAdWhenLoaded : MonoBehaviour, IShowAd
 
     public void Show()
     {
+        error = false;
+
         // With no ads, close at once, inside Show, so a waiting loader still continues.
         if (AdsHandler.Instance == null || AdsHandler.Instance.NoAds)
         {
             OnClose();
             return;
         }
-
-        error = false;
 
         if (AdsHandler.Instance != null)
         {

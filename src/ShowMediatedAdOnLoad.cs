@@ -98,14 +98,13 @@ public class ShowMediatedAdOnLoad : MonoBehaviour, IShowAd
         switch (adType)
         {
             case AdType.AdMob:
-                // Only AdMob unhooks the handler callbacks; the other types keep pointing at this
-                // instance.
+            case AdType.UnityAds:
+            case AdType.InHouse:
+            case AdType.Hezap:
+                // The types that hooked the handler callbacks unhook them, so a late report from
+                // the handler cannot close or fail this ad again.
                 AdsHandler.Instance.onContinue = null;
                 AdsHandler.Instance.handleFailed = null;
-                break;
-            case AdType.UnityAds:
-                break;
-            case AdType.InHouse:
                 break;
             case AdType.FaceBook:
                 break;

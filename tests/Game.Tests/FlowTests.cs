@@ -167,6 +167,37 @@ public class FlowTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void LoadingAdsReportTheirEndOnceAfterATimeoutOrAFailure()
+    {
+        Boot();
+        ShowMediatedAdOnLoad mediated = LoadingScreen.Instance.GetComponent<ShowMediatedAdOnLoad>();
+        int closed = 0, failed = 0;
+        mediated.OnCloseCallBack += () => closed++;
+        mediated.OnFailCallBack += () => failed++;
+        // The video is still playing when the timeout closes the ad, and ends later.
+        HeyzapHandler.Instance.gameObject.SetActive(false);
+        mediated.Show();
+        EngineLoop.Frames(300);
+        Assert.Equal(1, closed);
+        HeyzapHandler.Instance.gameObject.SetActive(true);
+        EngineLoop.Frames(2);
+        Assert.Equal(1, closed);
+        Assert.Equal(0, failed);
+
+        // With no ad network the ad fails; the next one, with ads off, still closes.
+        ShowAdWhenLoaded ad = new GameObject("Ad").AddComponent<ShowAdWhenLoaded>();
+        ad.OnFailCallBack += () => failed++;
+        ad.OnCloseCallBack += () => closed++;
+        UnityEngine.Object.Destroy(HeyzapHandler.Instance.gameObject);
+        EngineLoop.Frame();
+        ad.Show();
+        Assert.Equal(1, failed);
+        Account.Instance.CanShowAd = false;
+        ad.Show();
+        Assert.Equal(2, closed);
+    }
+
+    [Fact]
     public void SceneLoaderAndLoadSceneAdditiveLoadTheirScenes()
     {
         SceneManager.LoadScene("Menu");

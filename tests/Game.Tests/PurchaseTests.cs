@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BattleShip.IAP;
 using Billing;
 using UnityEngine;
@@ -100,18 +101,24 @@ static class IapScene
         return button;
     }
 
-    /// <summary>The garage under the key "Shop" with the locked Database ship "T1" sold as "ship_t1".</summary>
-    public static GarageMenu Garage()
+    /// <summary>
+    /// The garage under the key "Shop" with the locked Database ship "T1" sold as "ship_t1", then
+    /// the other ships named, each sold as "ship_" and its lower-case name.
+    /// </summary>
+    public static GarageMenu Garage(params string[] moreShips)
     {
-        PlayerShipData data = ScriptableObject.CreateInstance<PlayerShipData>();
-        data.IAPId = "ship_t1";
-        data.RewardMultiplier = 1.5f;
-        ShipObject ship = Inactive<ShipObject>("Model");
-        ship.ShipData = data;
-        ShipInfo info = ship.gameObject.AddComponent<ShipInfo>();
-        info.MeshRenderer = ship.gameObject.AddComponent<MeshRenderer>();
-        Prefab(ship);
-        Database.Instance.Tanks.Add(new Database.Tank { ID = "T1", Prefab = ship.gameObject });
+        foreach (string id in new[] { "T1" }.Concat(moreShips))
+        {
+            PlayerShipData data = ScriptableObject.CreateInstance<PlayerShipData>();
+            data.IAPId = "ship_" + id.ToLowerInvariant();
+            data.RewardMultiplier = 1.5f;
+            ShipObject ship = Inactive<ShipObject>("Model " + id);
+            ship.ShipData = data;
+            ShipInfo info = ship.gameObject.AddComponent<ShipInfo>();
+            info.MeshRenderer = ship.gameObject.AddComponent<MeshRenderer>();
+            Prefab(ship);
+            Database.Instance.Tanks.Add(new Database.Tank { ID = id, Prefab = ship.gameObject });
+        }
 
         GaragePlayer player = Prefab(Inactive<GaragePlayer>("GaragePlayer"));
         GarageMenu garage = Inactive<GarageMenu>("Garage");
@@ -227,6 +234,32 @@ public class PurchaseTests : GameTest
     }
 
     [Fact]
+    public void ShipButtonsHiddenForABoughtShipShowAgainForAnUnboughtOne()
+    {
+        Boot();
+        GarageMenu garage = IapScene.Garage("T2");
+        IapScene.Product<ShipProduct>("ship_t1", 2.99f, "Tiger").ShipName = "T1";
+        IapScene.Product<ShipProduct>("ship_t2", 3.99f, "Panther").ShipName = "T2";
+        BillingService.MarkNextPurchasePaid("ship_t1");
+        IAPManager.Instance.BuyProduct(IAPManager.Instance.GetProduct("ship_t1"));
+        IAPShopButton shop = IapScene.Button<IAPShopButton>("", b => b.GarageMenu = garage);
+        IAPSpecialButton special = IapScene.Button<IAPSpecialButton>("", b =>
+        {
+            b.GarageMenu = garage;
+            b.RewardModifier = IapScene.Label(b, "Reward");
+            b.RewardModifierObject = b.RewardModifier.gameObject;
+        });
+        Assert.False(shop.gameObject.activeSelf);
+        Assert.False(special.gameObject.activeSelf);
+
+        garage.Next();
+        Assert.True(shop.gameObject.activeSelf);
+        Assert.True(special.gameObject.activeSelf);
+        Assert.Equal("Panther", shop.TitleText.text);
+        Assert.Equal("$3.99", special.PriceText.text);
+    }
+
+    [Fact]
     public void ShopPagesListTheShownProductsOfTheirTypesByPriceAndRestoreHidesOffIOS()
     {
         Boot();
@@ -234,6 +267,7 @@ public class PurchaseTests : GameTest
         IapScene.Product<SoftCurrencyProduct>("cash", 1.99f, "Cash");
         IapScene.Product<HardCurrencyProduct>("gold_l", 9.99f, "Much gold");
         IapScene.Product<HardCurrencyProduct>("gold_hidden", 0.5f, "Hidden").ShowUI = false;
+        IapScene.Add<IAPProduct>("plain", IAPManager.Instance).ID = "plain";
         IAPButtonDefault prefab = IapScene.Inactive<UIButton>("IAPButton").gameObject.AddComponent<IAPButtonDefault>();
         prefab.TitleText = IapScene.Label(prefab, "Title");
         IapScene.Prefab(prefab);
@@ -243,15 +277,20 @@ public class PurchaseTests : GameTest
         gold.Prefab = prefab.gameObject;
         IAPLoadUIPrefabs all = IapScene.Inactive<IAPLoadUIPrefabs>("AllPage");
         all.Prefab = prefab.gameObject;
+        IAPLoadUIPrefabs byName = IapScene.Inactive<IAPLoadUIPrefabs>("ByNamePage");
+        byName.OrderProperty = IAPLoadUIPrefabs.OrderPropertyType.Name;
+        byName.Prefab = prefab.gameObject;
         IAPButtonRestorePurchases restore = IapScene.Inactive<UIButton>("Restore").gameObject.AddComponent<IAPButtonRestorePurchases>();
         gold.gameObject.SetActive(true);
         all.gameObject.SetActive(true);
+        byName.gameObject.SetActive(true);
         restore.gameObject.SetActive(true);
         EngineLoop.Frame();
 
         Assert.Equal(new[] { "gold_l", "gold_s" }, Names(gold.transform));
         Assert.Equal("Much gold", gold.transform.GetChild(0).GetComponent<IAPButtonDefault>().TitleText.text);
         Assert.Equal(new[] { "gold_s", "cash", "gold_l" }, Names(all.transform));
+        Assert.Equal(new[] { "cash", "gold_l", "gold_s" }, Names(byName.transform));
         Assert.False(restore.gameObject.activeSelf);
     }
 
@@ -348,5 +387,47 @@ public class PurchaseTests : GameTest
         IAPManager.Instance.GetSpecialOffers();
         Assert.False(tomorrow.IsSpecialOffer);
         Assert.Equal("fallback", tomorrow.GetProduct().ID);
+    }
+
+    [Fact]
+    public void AnOfferAskedForItsProductEarlyStillRunsAndOneRunsUntilItsEndDay()
+    {
+        Boot();
+        Products();
+        DailyOffer early = Offer("early", Day(0, 2, ProductOrder.InOrder, "ship"));
+        IAPManager.Instance.GetAllProducts();
+        early.IAPInfo = IAPManager.Instance.IAPInfo;
+        Assert.Equal("ship", early.GetProduct().ID);
+        DailyOfferInfo running = Day(0, 2, ProductOrder.InOrder, "ship");
+        running.EndDay = 3;
+        DailyOfferInfo ended = Day(0, 2, ProductOrder.InOrder, "ship");
+        ended.EndDay = 0;
+        DailyOfferInfo fromActivation = Day(0, 2, ProductOrder.InOrder, "ship");
+        fromActivation.EndDay = 1;
+        fromActivation.CountDaysAfterActivate = true;
+        DailyOffer[] offers = { Offer("running", running), Offer("ended", ended), Offer("activation", fromActivation) };
+        IAPManager.Instance.GetSpecialOffers();
+
+        Assert.True(early.IsSpecialOffer);
+        Assert.Equal(new[] { true, false, true }, offers.Select(o => o.IsSpecialOffer));
+    }
+
+    [Fact]
+    public void DataSavedOnADayWithoutOffersServesTheNextLaunchEvenWithAnEntryAdded()
+    {
+        Boot();
+        Products();
+        DailyOffer offer = Offer("daily", Day(1, 2, ProductOrder.InOrder, "ship"));
+        IAPManager.Instance.GetSpecialOffers();
+        Assert.False(offer.IsSpecialOffer);
+
+        // The next launch falls on the entry's day; the game now lists a second entry.
+        EngineLoop.Reset();
+        Boot();
+        Products();
+        offer = Offer("daily", Day(0, 2, ProductOrder.InOrder, "ship"), Day(1, 2, ProductOrder.InOrder, "yesterday"));
+        IAPButtonRandomSpecialOffer button = OfferButton();
+        Assert.True(offer.IsSpecialOffer);
+        Assert.Equal("Ship deal", button.TitleText.text);
     }
 }

@@ -119,6 +119,33 @@ public class RewardTests : GameTest
         Assert.True(IapScene.SavedUnlocked());
     }
 
+    class CountingView : MonoBehaviour, IDailyRewardView
+    {
+        public int Updates;
+        public event Action<int> ClaimReward;
+        public IDailyRewardModel Model { get; set; }
+        public void SetRewards(RewardModel[] rewards) { }
+        public void ShowAvailable() { }
+        public void UpdateView() { Updates++; }
+    }
+
+    [Fact]
+    public void AMediatorsViewHearsEachClaimOnceAndNoneOnceItIsGone()
+    {
+        Boot();
+        CountingView view = IapScene.Inactive<CountingView>("Rewards");
+        Mediator(view.gameObject);
+        view.gameObject.SetActive(true);
+        int updates = view.Updates;
+        new DailyRewardModel { MaxDays = Rewards.Length }.ClaimReward(0);
+        Assert.Equal(updates + 1, view.Updates);
+
+        UnityEngine.Object.Destroy(view.gameObject);
+        EngineLoop.Frame();
+        new DailyRewardModel { MaxDays = Rewards.Length }.ClaimReward(1);
+        Assert.Equal(updates + 1, view.Updates);
+    }
+
     [Fact]
     public void AMissedDayStartsTheStreakOverWithNoCardClaimed()
     {
@@ -182,6 +209,23 @@ public class RewardTests : GameTest
         Assert.Equal(2, spin.SpinCount);
         EngineLoop.Frame();
         Assert.Equal("3", spin.SpinCounterText.text);
+    }
+
+    [Fact]
+    public void APrizeJustWonHasItsOddsCutOnTheNextSpin()
+    {
+        Boot();
+        UnityEngine.Random.InitState(3);
+        DailySpin spin = Wheel(1, 1);
+        int paid = 0, prize = 0;
+        for (int i = 0; i < 3; i++)
+        {
+            Spin(spin);
+            // Weights of 1 cut to a third round to 0, so the other slice wins each time.
+            Assert.NotEqual(prize, Account.Instance.SoftCurrency - paid);
+            prize = Account.Instance.SoftCurrency - paid;
+            paid = Account.Instance.SoftCurrency;
+        }
     }
 
     [Fact]

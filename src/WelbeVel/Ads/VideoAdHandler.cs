@@ -37,6 +37,7 @@ namespace WelbeVel.Ads
 			callBack = null;
 
 			HeyzapHandler.Instance.OnRewardedVideoAdResultComplete -= OnVideoCompleted;
+			HeyzapHandler.Instance.OnRewardedVideoAdShowFailed -= OnVideoFailed;
 			HeyzapHandler.Instance.PreloadRewardedVideoAd();
 
 			LoadingScreen.LoadingScreen.Instance.SetAdCooldown();
@@ -53,6 +54,7 @@ namespace WelbeVel.Ads
 			MenuManager.Instance.MessageBox(txt, title, MessageType.Okay);
 
 			HeyzapHandler.Instance.OnRewardedVideoAdShowFailed -= OnVideoFailed;
+			HeyzapHandler.Instance.OnRewardedVideoAdResultComplete -= OnVideoCompleted;
 			HeyzapHandler.Instance.PreloadRewardedVideoAd();
 		}
 	}

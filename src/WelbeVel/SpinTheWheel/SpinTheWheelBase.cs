@@ -79,9 +79,9 @@ namespace WelbeVel.SpinTheWheel
                 WheelItemBase item = WheelItems[j];
                 if (_lastGenerateItem == j)
                 {
-                    // A repeat of the last prize gets a third of the held weight, rounded: 10
-                    // gives 3, 1 gives 0 and leaves the item out.
-                    _chancesOfWinningCurrentItem = Mathf.RoundToInt(Mathf.Max(_chancesOfWinningCurrentItem / 3f, 0f));
+                    // A repeat of the last prize gets a third of its weight, rounded: 10 gives 3,
+                    // 1 gives 0 and leaves the item out.
+                    _chancesOfWinningCurrentItem = Mathf.RoundToInt(Mathf.Max(item.ChancesOfWinning / 3f, 0f));
                 }
                 else
                 {
@@ -94,19 +94,21 @@ namespace WelbeVel.SpinTheWheel
                     dicitionary.Add(j);
                 }
             }
-            // If every weight ends up zero the list is empty and the indexing below throws.
+            // With the last prize left out and no other weight, the last prize is drawn again; if
+            // every weight is zero the list is empty and the indexing below throws.
             int range = Random.Range(0, dicitionary.Count);
             if (_generateItem != -1)
             {
                 _lastGenerateItem = _generateItem;
             }
-            _generateItem = dicitionary[range];
+            _generateItem = dicitionary.Count == 0 && _lastGenerateItem >= 0 ? _lastGenerateItem : dicitionary[range];
             Save();
             return _generateItem;
         }
 
         protected virtual void ItemClaimed(int item)
         {
+            _lastGenerateItem = item;
             SpinCount--;
             _generateItem = -1;
             Save();

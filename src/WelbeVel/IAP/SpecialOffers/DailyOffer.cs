@@ -65,11 +65,11 @@ namespace WelbeVel.IAP.SpecialOffers
 
         /// <summary>
         /// The state machine must exist before Load, because Load ends in InitializeSpecialOffer,
-        /// which sets states.
+        /// which sets states; one made by an earlier call is kept.
         /// </summary>
         public override void Initialize()
         {
-            state = new StateMachine<State>(this);
+            state = state ?? new StateMachine<State>(this);
 
             if (!dataLoaded)
             {
@@ -211,7 +211,7 @@ namespace WelbeVel.IAP.SpecialOffers
         }
 
         /// <summary>
-        /// A negative configured EndDay means the entry never ends.
+        /// True while the entry may still run; a negative configured EndDay means it never ends.
         /// </summary>
         protected bool CheckEndDay(int index)
         {
@@ -220,7 +220,8 @@ namespace WelbeVel.IAP.SpecialOffers
                 return true;
             }
 
-            return offersData[index].EndDay <= DateTime.Now.Ticks;
+            // An EndDay of 0 still waits for SetDayCount at the entry's first activation.
+            return offersData[index].EndDay == 0 || offersData[index].EndDay > DateTime.Now.Ticks;
         }
         #region Offer search state
         protected virtual void Begin_FindNextSuitableDaily()
@@ -240,11 +241,11 @@ namespace WelbeVel.IAP.SpecialOffers
 
             for (var iii = 0; iii < Offers.Count; ++iii)
             {
-                // Saved data shorter than Offers (entries added after saving) stops the search,
-                // leaving the state unchanged.
+                // Saved data shorter than Offers (entries added after saving) ends the search at the
+                // last saved entry.
                 if (iii >= offersData.Count)
                 {
-                    return;
+                    break;
                 }
 
                 var offer = Offers[iii];
@@ -401,10 +402,10 @@ namespace WelbeVel.IAP.SpecialOffers
                 return null;
             }
 
-            // May be called before Initialize, so data is loaded on demand.
+            // May be called before Initialize, so it initializes on demand.
             if (!dataLoaded)
             {
-                Load();
+                Initialize();
             }
 
             if (currentProductIndex >= 0 && currentProductIndex < Offers.Count)
@@ -474,7 +475,8 @@ namespace WelbeVel.IAP.SpecialOffers
                 instance.Add(data);
             }
 
-            // This saves offersData as it stands, not the list being built here.
+            // The new list is saved at once, so a restart before any offer starts still finds it.
+            offersData = instance;
             Save();
 
             return instance;

@@ -60,9 +60,8 @@ namespace WelbeVel.IAP.UI
             {
                 var defaultProduct = (iap as Products.DefaultProduct);
 
-                // A product that is not a DefaultProduct makes defaultProduct null, and reading
-                // ShowUI on it then throws.
-                if (iap != null && defaultProduct.ShowUI)
+                // A product that is not a DefaultProduct has no button texts and is left out.
+                if (defaultProduct != null && defaultProduct.ShowUI)
                 {
                     if (Types.Length == 0)
                     {
@@ -76,17 +75,7 @@ namespace WelbeVel.IAP.UI
                 }
             }
 
-            // Sorting here is by price only, whatever OrderProperty holds.
-            switch (OrderBy)
-            {
-                case OrderByType.Ascend:
-                    products = products.OrderBy(x => x.Price).ToList();
-                    break;
-
-                case OrderByType.Descend:
-                    products = products.OrderByDescending(x => x.Price).ToList();
-                    break;
-            }
+            products = OrderList(products);
 
             foreach (var product in products)
             {

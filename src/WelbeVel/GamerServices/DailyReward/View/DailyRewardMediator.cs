@@ -42,10 +42,6 @@ namespace WelbeVel.GamerServices.DailyReward.View
             this.view.SetRewards(Rewards);
             this.service.LoadSave = new WelbeVel.Utility.PlayerPrefsLoadSave();
 
-            // Added here and again in OnEnable, so while enabled the view is subscribed twice and
-            // each claim updates it twice.
-            DailyRewardModel.OnRewardClaimed += view.UpdateView;
-
             // Initialize the model for data.
             this.model.Init();
 
