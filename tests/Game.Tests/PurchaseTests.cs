@@ -398,7 +398,7 @@ public class PurchaseTests : GameTest
         IAPManager.Instance.GetAllProducts();
         early.IAPInfo = IAPManager.Instance.IAPInfo;
         Assert.Equal("ship", early.GetProduct().ID);
-        DailyOfferInfo running = Day(0, 2, ProductOrder.InOrder, "ship");
+        DailyOfferInfo running = Day(0, 2, ProductOrder.InOrder, "gone", "ship");
         running.EndDay = 3;
         DailyOfferInfo ended = Day(0, 2, ProductOrder.InOrder, "ship");
         ended.EndDay = 0;

@@ -149,8 +149,8 @@ namespace WelbeVel.IAP.SpecialOffers
         }
 
         /// <summary>
-        /// Picks which ProductIds entry is shown, skipping purchased products; CurrentProduct
-        /// stores the position in ProductIds, not in the filtered list.
+        /// Picks which ProductIds entry is shown, skipping unknown and purchased products;
+        /// CurrentProduct stores the position in ProductIds, not in the filtered list.
         /// </summary>
         protected virtual void SetNewIAPProduct(int index)
         {
@@ -170,7 +170,7 @@ namespace WelbeVel.IAP.SpecialOffers
                 var productId = offer.ProductIds[iii];
                 var iap = IAPInfo.GetIAPProduct(productId);
 
-                if (iap.IsPurchased)
+                if (iap == null || iap.IsPurchased)
                 {
                     continue;
                 }
