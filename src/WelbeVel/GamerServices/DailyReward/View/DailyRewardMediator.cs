@@ -42,6 +42,9 @@ namespace WelbeVel.GamerServices.DailyReward.View
             this.view.SetRewards(Rewards);
             this.service.LoadSave = new WelbeVel.Utility.PlayerPrefsLoadSave();
 
+            // Added before the model's Init; OnEnable removes it before adding it, so the view holds one.
+            DailyRewardModel.OnRewardClaimed += view.UpdateView;
+
             // Initialize the model for data.
             this.model.Init();
 
@@ -56,6 +59,7 @@ namespace WelbeVel.GamerServices.DailyReward.View
             {
                 this.controller.OnRewarded += controller_OnRewarded;
                 this.controller.OnRewardedResult += controller_OnRewardedResult;
+                DailyRewardModel.OnRewardClaimed -= view.UpdateView;
                 DailyRewardModel.OnRewardClaimed += view.UpdateView;
             }
         }
