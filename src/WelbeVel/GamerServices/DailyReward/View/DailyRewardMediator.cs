@@ -42,7 +42,8 @@ namespace WelbeVel.GamerServices.DailyReward.View
             this.view.SetRewards(Rewards);
             this.service.LoadSave = new WelbeVel.Utility.PlayerPrefsLoadSave();
 
-            // Added before the model's Init; OnEnable removes it before adding it, so the view holds one.
+            // Added before the model's Init; OnEnable removes it before adding it, so the view
+            // holds one.
             DailyRewardModel.OnRewardClaimed += view.UpdateView;
 
             // Initialize the model for data.
