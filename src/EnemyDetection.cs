@@ -16,6 +16,8 @@ public class EnemyDetection : MonoBehaviour
         // Targets are tracked by their root transform, so several colliders on one root add
         // duplicate entries.
         Target target = new Target(other.transform.root);
+        // A root without Health cannot be damaged, so it is no target.
+        if (target.Health == null) { return; }
         targets.Add(target);
         
         // The loop starts only when the first target arrives; later targets join the loop that is

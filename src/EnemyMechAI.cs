@@ -130,9 +130,9 @@ public class EnemyMechAI : Enemy
             Animator.SetFloat("AnimSpeed", 1f);
             
             float move = 0f;
-            // Vector3.Angle returns 0 to 180, so the check below 90 never applies; the mech walks
-            // backward when the gap exceeds 90.
-            float targetAngle = Vector3.Angle(Navigator.transform.rotation * Vector3.forward, Navigator.desiredVelocity);
+            // The signed angle runs from -180 (left) to 180 (right); the mech walks backward when
+            // the gap exceeds 90 either way.
+            float targetAngle = Vector3.SignedAngle(Navigator.transform.rotation * Vector3.forward, Navigator.desiredVelocity, Vector3.up);
             if (Navigator.velocity.sqrMagnitude < 0.2f)
             {
                 move = 0f;

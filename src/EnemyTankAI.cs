@@ -191,6 +191,10 @@ public class EnemyTankAI : Enemy{
         ReverseThrottle = true;
         ReverseSteering = true;
         Drivebackwards = true;
+
+        // A new contact cancels the delayed reset left by the previous one.
+        if( _drivingBackDelay != null)
+            _drivingBackDelay.Kill();
     }
 
     protected void ResetDrivingBack()

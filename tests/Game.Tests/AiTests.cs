@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using BehaviorDesigner.Runtime.Tasks.Basic.UnityVector3;
 using BehaviorDesigner.Runtime.Tasks.Movement;
 using EVP;
 using PathologicalGames;
@@ -29,6 +30,15 @@ public class AiTests : GameTest
         BehaviorTree tree = Tree(brain, root);
         brain.AddComponent<BehaviorHelper>().RootGameObject = ship.gameObject;
         return tree;
+    }
+
+    // Runs the tree once more from where its tasks stand and gives the status of that tick.
+    static TaskStatus Tick(BehaviorTree tree)
+    {
+        tree.enabled = false;
+        tree.enabled = true;
+        EngineLoop.Frame();
+        return tree.ExecutionStatus;
     }
 
     static NavMeshAgent Agent(string name, Vector3 at, Task root)
@@ -115,6 +125,39 @@ public class AiTests : GameTest
         EngineLoop.Frames(2);
         Assert.Equal(TaskStatus.Success, fire.ExecutionStatus);
         AimedAt(Arena.Flying<StraightShell>().Last(), Player.transform.position);
+
+        fire.enabled = false;
+        enemy.Fireables.Insert(0, Arena.Child(enemy.gameObject, "Launcher").AddComponent<Fireable>());
+        Transform mark = Arena.Scene<Transform>("Mark", new Vector3(30, 0, 60));
+        EngineLoop.Frames(55);
+        BehaviorTree all = Brain(enemy, new TankFire { Target = mark.gameObject, AllGuns = true });
+        EngineLoop.Frames(2);
+        Assert.Equal(TaskStatus.Success, all.ExecutionStatus);
+        AimedAt(Arena.Flying<StraightShell>().Last(), mark.position);
+    }
+
+    [Fact]
+    public void AttackTasksDropDestroyedCandidatesAndTheTankTakesOnlyItsBand()
+    {
+        Boot();
+        Enemy enemy = Arena.Duel(Arena.Shell<StraightShell>("Flak"));
+        Transform tooNear = Arena.Scene<Transform>("TooNear", new Vector3(2, 0, 102), "Target");
+        Transform near = Arena.Scene<Transform>("Near", new Vector3(10, 0, 115), "Target");
+        Transform far = Arena.Scene<Transform>("Far", new Vector3(30, 0, 170), "Target");
+        BehaviorTree tank = Tree(enemy.gameObject, new TankAttack { useTags = true, targetTag = "Target", minimalAttackDistance = 100, maximalAttackDistance = 10000 });
+        EngineLoop.Frame();
+        AimedAt(Arena.Flying<StraightShell>().Last(), near.position + Vector3.up);
+        Object.Destroy(near.gameObject);
+        EngineLoop.Frames(55);
+        AimedAt(Arena.Flying<StraightShell>().Last(), far.position + Vector3.up);
+
+        tank.enabled = false;
+        Tree(enemy.gameObject, new ShipAttack { useTags = true, targetTag = "Target" });
+        EngineLoop.Frames(55);
+        AimedAt(Arena.Flying<StraightShell>().Last(), tooNear.position + Vector3.up);
+        Object.Destroy(tooNear.gameObject);
+        EngineLoop.Frames(55);
+        AimedAt(Arena.Flying<StraightShell>().Last(), far.position + Vector3.up);
     }
 
     [Fact]
@@ -140,6 +183,101 @@ public class AiTests : GameTest
         target.transform.position = new Vector3(20, 0, 0);
         EngineLoop.Frames(150);
         Assert.InRange((follower.transform.position - target.transform.position).magnitude, 4, 5);
+    }
+
+    [Fact]
+    public void CircleAttackRunsWithoutHealthAndOnIntervalPicksOnePointAnInterval()
+    {
+        Boot();
+        GameObject target = new GameObject("Target");
+        GameObject bare = new GameObject("Bare");
+        bare.transform.position = new Vector3(0, 0, 50);
+        NavMeshAgent circler = bare.AddComponent<NavMeshAgent>();
+        Tree(bare, new CircleAttack { target = target, CircleRadius = 30, CircleOnInterval = true, Interval = 1 });
+        EngineLoop.Frame();
+        Assert.Equal(30f, circler.destination.magnitude, 2);
+
+        int points = 0;
+        Vector3 last = circler.destination;
+        for (int i = 0; i < 200; i++)
+        {
+            if (i % 10 == 5) target.transform.position += new Vector3(6, 0, 0);
+            EngineLoop.Frame();
+            if (circler.destination != last) points++;
+            last = circler.destination;
+        }
+        Assert.Equal(3, points);
+    }
+
+    [Fact]
+    public void FollowWithinBoundsFollowsItsTargetAndTheAttackerWhileThereIsOne()
+    {
+        Boot();
+        GameObject goal = new GameObject("Goal");
+        goal.transform.position = new Vector3(0, 0, 60);
+        GameObject attacker = new GameObject("Attacker");
+        attacker.transform.position = new Vector3(-60, 0, 0);
+        FollowWithinBounds follow = new FollowWithinBounds { target = goal, stopDistance = 5, MoveRadius = 1000, TargetInSight = true };
+        NavMeshAgent agent = Agent("Follower", Vector3.zero, follow);
+        EngineLoop.Frames(350);
+        Assert.True((agent.transform.position - goal.transform.position).magnitude < 6);
+
+        follow.Target2.Value = attacker;
+        EngineLoop.Frames(500);
+        Assert.True((agent.transform.position - attacker.transform.position).magnitude < 6);
+        follow.Target2.Value = null;
+        EngineLoop.Frames(500);
+        Assert.True((agent.transform.position - goal.transform.position).magnitude < 6);
+    }
+
+    [Fact]
+    public void MoveToFightPositionFailsWithNoPositionsAndGoesToOneOnItsNextRun()
+    {
+        Boot();
+        GlobalVariables.Instance.SetVariable("FightPositions", new SharedTransformList());
+        NavMeshAgent agent = Agent("Fighter", Vector3.zero, new MoveToFightPosition { GetPositionFromGlobalVariables = true, GlobalVariableName = "FightPositions" });
+        BehaviorTree tree = agent.GetComponent<BehaviorTree>();
+        EngineLoop.Frames(2);
+        Assert.Equal(TaskStatus.Failure, tree.ExecutionStatus);
+
+        Transform post = new GameObject("Post").transform;
+        post.position = new Vector3(20, 0, 0);
+        ((List<Transform>)GlobalVariables.Instance.GetVariable("FightPositions").GetValue()).Add(post);
+        tree.enabled = false;
+        tree.enabled = true;
+        EngineLoop.Frames(400);
+        Assert.Equal(TaskStatus.Success, tree.ExecutionStatus);
+        Assert.True((agent.transform.position - post.position).magnitude < 3);
+    }
+
+    [Fact]
+    public void GotAttackedReportsTheAttackerForItsSearchTimeAfterEachHit()
+    {
+        Boot();
+        foreach (bool reset in new[] { true, false })
+        {
+            GameObject ship = new GameObject("Ship");
+            Health health = ship.AddComponent<Health>();
+            Transform attacker = new GameObject("Attacker").transform;
+            GotAttacked attacked = new GotAttacked { searchTime = 1, ResetReturnedObject = reset };
+            BehaviorTree tree = Tree(ship, attacked);
+            EngineLoop.Frame();
+            Assert.Equal(TaskStatus.Failure, tree.ExecutionStatus);
+
+            health.lastAttacker = attacker;
+            health.TakeDamage(20);
+            Assert.Equal(TaskStatus.Success, Tick(tree));
+            Assert.Equal(TaskStatus.Success, Tick(tree));
+            Assert.Same(attacker.gameObject, attacked.returnedObject.Value);
+            EngineLoop.Frames(60);
+            Assert.Equal(TaskStatus.Failure, Tick(tree));
+
+            health.RecoverHealth(20);
+            Assert.Equal(TaskStatus.Failure, Tick(tree));
+            health.TakeDamage(10);
+            Assert.Equal(TaskStatus.Success, Tick(tree));
+            Assert.Equal(TaskStatus.Success, Tick(tree));
+        }
     }
 
     [Fact]
@@ -225,6 +363,13 @@ public class AiTests : GameTest
         Assert.True(car.throttleInput < 0);
         EngineLoop.Frames(10);
         Assert.True(car.throttleInput >= 0);
+
+        tank.FrontCollision.SendMessage("OnTriggerEnter", wall);
+        tank.FrontCollision.SendMessage("OnTriggerExit", wall);
+        EngineLoop.Frames(30);
+        tank.FrontCollision.SendMessage("OnTriggerEnter", wall);
+        EngineLoop.Frames(30);
+        Assert.True(car.throttleInput < 0);
     }
 
     [Fact]
@@ -249,6 +394,10 @@ public class AiTests : GameTest
         EngineLoop.Frames(150);
         Assert.Equal(-60f, Mathf.DeltaAngle(0, mech.SpawnParent.localEulerAngles.y), 0);
         Assert.True(mech.Animator.GetFloat("Movement") < -0.9f);
+
+        legs.SetDestination(mech.transform.position + Quaternion.Euler(0, -120, 0) * Vector3.forward * 100);
+        EngineLoop.Frames(150);
+        Assert.Equal(60f, Mathf.DeltaAngle(0, mech.SpawnParent.localEulerAngles.y), 0);
     }
 
     [Fact]
@@ -270,6 +419,7 @@ public class AiTests : GameTest
         EnemyDetection eyes = site.GetComponentInChildren<EnemyDetection>();
         Assert.Equal(200f, eyes.GetComponent<SphereCollider>().radius);
 
+        eyes.OnTriggerEnter(Arena.Scene<BoxCollider>("Rock"));
         eyes.OnTriggerEnter(Player.GetComponentInChildren<Collider>());
         EngineLoop.Frame();
         AimedAt(Arena.Flying<StraightShell>().Single(), Player.transform.position + Vector3.up);
@@ -294,6 +444,7 @@ public class AiTests : GameTest
         EventManager.SetDifficulty(0);
         EngineLoop.Frames(100);
         Assert.True(climber.transform.position.y > 20);
+        Assert.Equal(TaskStatus.Success, climber.GetComponent<BehaviorTree>().ExecutionStatus);
 
         AirCraftController racer = craft("Racer");
         EventManager.SetDifficulty(2);

@@ -11,7 +11,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
         private int currentChildIndex;
         private TaskStatus executionStatus = TaskStatus.Inactive;
-        [Tooltip("set how fast the enemy reacts. 1 easy, 2 medium , 3 hard")]
+        [Tooltip("set how fast the enemy reacts. 0 easy, 1 hard, 2 veteran")]
         public SharedInt gameDifficulty;
         /// <summary>
         /// Both the tree and the child callbacks read gameDifficulty, so changing it while running
@@ -24,7 +24,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         public override bool CanExecute()
         {
-            return true;
+            return executionStatus == TaskStatus.Inactive;
         }
 
         public override void OnChildExecuted(TaskStatus childStatus)

@@ -91,7 +91,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
                 {
                     objectHealth = gameObject.transform.GetComponent<Health>();
                 }
-                lastHealth = objectHealth.CurrentHealth;
+                if (objectHealth != null)
+                {
+                    lastHealth = objectHealth.CurrentHealth;
+                }
             }
 
             IsTargetMoving();
@@ -252,8 +255,12 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
                 if(CircleOnInterval.Value)
                 {
                     // In interval mode the next point waits for Reset; otherwise it is chosen on
-                    // this update.
-                    StartCoroutine(Reset(Interval.Value));
+                    // this update. A point already chosen has its Reset pending, so only a
+                    // missing point starts one.
+                    if (!hasMoved)
+                    {
+                        StartCoroutine(Reset(Interval.Value));
+                    }
                     hasMoved = true;
                 }
                 else

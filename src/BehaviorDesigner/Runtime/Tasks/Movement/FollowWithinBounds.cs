@@ -32,6 +32,7 @@ using UnityEngine.Rendering;
         public override void OnAwake()
         {
             base.OnAwake();
+            backupTarget = target.Value;
             CheckIfAttacked();
         }
 
@@ -94,7 +95,7 @@ using UnityEngine.Rendering;
         public void CheckIfAttacked()
         {
             
-            if (Target2 != null)
+            if (Target2.Value != null)
             {
                 target.Value = Target2.Value;
             }

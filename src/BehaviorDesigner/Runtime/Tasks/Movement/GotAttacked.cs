@@ -40,19 +40,21 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
 			
 			if(health != null){
 			currentHealth = health.CurrentHealth;
-				// Only a drop counts, and lastHealth follows drops alone. After 100 falls to 80
-				// and heals back to 100, a fall to 90 is not seen.
+				// Only a drop counts, and lastHealth follows every change. After 100 falls to 80
+				// and heals back to 100, a fall to 90 is seen. Each drop opens a new window.
 				if(lastHealth > currentHealth){
 					GetAttacker();
 					lastHealth = currentHealth;
 					goTowardsAttacker = true;
+					canSetTime = true;
 					return TaskStatus.Success;
 				}
+				lastHealth = currentHealth;
 			}
 			
 			if(goTowardsAttacker && attacker != null){
 				// The window is stamped once per attack; searchTime 10 at time 30 ends it at 40.
-				// canSetTime re-arms only on a Failure return.
+				// canSetTime re-arms on the next drop in health or on a Failure return.
 				SetTime();
 				if(attackTime<Time.time){
 					// Clearing attacker lets the next update fetch health.lastAttacker again.
@@ -83,7 +85,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
 			}
 			else
 			{
-				if(goTowardsAttacker && attacker != null && attackTime<Time.time)
+				if(goTowardsAttacker && attacker != null && attackTime>Time.time)
 				{
                     returnedObject.Value = attacker.gameObject;
 					return TaskStatus.Success;

@@ -65,14 +65,14 @@ using UnityEngine;
             {
                 returnedObject.Value = null;
                 
-                // Candidates are collected only while the list is empty. Later arrivals are not
-                // added, and destroyed entries stay in the list.
+                // Candidates are collected only while the list is empty, so later arrivals are not
+                // added. Destroyed entries are dropped before choosing.
                 if (objects.Count == 0)
                 {
                     FindShipsWithTags();
                 }
                 
-               
+                objects.RemoveAll(o => o == null);
                 returnedObject.Value = choseTarget();
                 if (returnedObject.Value != null)
                 {

@@ -73,7 +73,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
                     FindShipsWithTags();
                 }
                 
-
+                objects.RemoveAll(o => o == null);
                 returnedObject.Value = choseTarget();
                 if (returnedObject.Value != null)
                 {
@@ -125,12 +125,12 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
             }
             for (int i = 0; i < objects.Count; i++)
             {
-                // The first candidate is always taken as the start value, even when it is outside
-                // the band or out of sight.
+                // The search starts from the band's outer edge with no target, so only a candidate
+                // inside the band and in sight is taken.
                 if (i == 0)
                 {
-                    lastDistance = objectdistance[i];
-                    attackTarget = objects[i];
+                    lastDistance = maximalAttackDistance.Value;
+                    attackTarget = null;
                 }
 
                 if (objectdistance[i] < lastDistance)

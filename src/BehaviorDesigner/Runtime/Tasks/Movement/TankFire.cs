@@ -35,6 +35,7 @@ using UnityEngine;
             {
                 return TaskStatus.Failure;
             }
+            bool fired = false;
             foreach (Fireable fireable in _characterShip.Fireables)
             {
                 if (fireable.SlotType != SlotType && AllGuns == false)
@@ -52,16 +53,16 @@ using UnityEngine;
                         : target.position;
                     // The last argument is true when UseSpread is off.
                     tankShellFireable.Attack(lockedTarget, Target.Value.transform, !UseSpread);
+                    fired = true;
                 }
-                // Returns after the first fireable that passes the slot filter, so only one gun is
-                // handled each tick, even with AllGuns set.
-                return TaskStatus.Success;
+                // Every fireable that passes the slot filter is handled, all of them with AllGuns
+                // set; Success once an enemy fireable was told to attack.
 
 
             }
 
 
-            return TaskStatus.Running;
+            return fired ? TaskStatus.Success : TaskStatus.Running;
         }
 
     }

@@ -24,6 +24,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic.UnityVector3
         public override void OnStart()
         {
             base.OnStart();
+            noGlobalTargets = false;
 
             if (GetPositionFromGlobalVariables.Value)
             {
@@ -56,7 +57,7 @@ namespace BehaviorDesigner.Runtime.Tasks.Basic.UnityVector3
             }
             else if (allPositions.Value.Count == 0) 
             {
-                // Nothing here clears this flag, so once set every later update fails.
+                // The flag fails every later update of this run; the next start clears it.
                 noGlobalTargets = true;
 
             }
