@@ -32,15 +32,6 @@ public class AiTests : GameTest
         return tree;
     }
 
-    // Runs the tree once more from where its tasks stand and gives the status of that tick.
-    static TaskStatus Tick(BehaviorTree tree)
-    {
-        tree.enabled = false;
-        tree.enabled = true;
-        EngineLoop.Frame();
-        return tree.ExecutionStatus;
-    }
-
     static NavMeshAgent Agent(string name, Vector3 at, Task root)
     {
         GameObject go = new GameObject(name);
@@ -254,29 +245,37 @@ public class AiTests : GameTest
     public void GotAttackedReportsTheAttackerForItsSearchTimeAfterEachHit()
     {
         Boot();
+        // Runs the finished tree once more from where its task stands.
+        System.Func<BehaviorTree, TaskStatus> Tick = tree =>
+        {
+            tree.enabled = false;
+            tree.enabled = true;
+            EngineLoop.Frame();
+            return tree.ExecutionStatus;
+        };
         foreach (bool reset in new[] { true, false })
         {
             GameObject ship = new GameObject("Ship");
             Health health = ship.AddComponent<Health>();
             Transform attacker = new GameObject("Attacker").transform;
             GotAttacked attacked = new GotAttacked { searchTime = 1, ResetReturnedObject = reset };
-            BehaviorTree tree = Tree(ship, attacked);
+            BehaviorTree brain = Tree(ship, attacked);
             EngineLoop.Frame();
-            Assert.Equal(TaskStatus.Failure, tree.ExecutionStatus);
+            Assert.Equal(TaskStatus.Failure, brain.ExecutionStatus);
 
             health.lastAttacker = attacker;
             health.TakeDamage(20);
-            Assert.Equal(TaskStatus.Success, Tick(tree));
-            Assert.Equal(TaskStatus.Success, Tick(tree));
+            Assert.Equal(TaskStatus.Success, Tick(brain));
+            Assert.Equal(TaskStatus.Success, Tick(brain));
             Assert.Same(attacker.gameObject, attacked.returnedObject.Value);
             EngineLoop.Frames(60);
-            Assert.Equal(TaskStatus.Failure, Tick(tree));
+            Assert.Equal(TaskStatus.Failure, Tick(brain));
 
             health.RecoverHealth(20);
-            Assert.Equal(TaskStatus.Failure, Tick(tree));
+            Assert.Equal(TaskStatus.Failure, Tick(brain));
             health.TakeDamage(10);
-            Assert.Equal(TaskStatus.Success, Tick(tree));
-            Assert.Equal(TaskStatus.Success, Tick(tree));
+            Assert.Equal(TaskStatus.Success, Tick(brain));
+            Assert.Equal(TaskStatus.Success, Tick(brain));
         }
     }
 
