@@ -303,8 +303,8 @@ public class Gun : MonoBehaviour
                     {
                         desiredY = Mathf.Clamp(ang, RotationLimit.x, 360);
                         // The comparisons are strict, so an aim clamped onto an edge counts as out
-                        // of limit and CanAttack fails.
-                        canAttackAngle = desiredY > RotationLimit.x && desiredY < 360;
+                        // of limit and CanAttack fails; 360, straight ahead, lies within the arc.
+                        canAttackAngle = desiredY > RotationLimit.x && desiredY <= 360;
                     }
                     else
                     {

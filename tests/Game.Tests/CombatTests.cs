@@ -348,6 +348,10 @@ public class CombatTests : GameTest
         EngineLoop.Frames(10);
         Assert.Equal(350f, gun.transform.eulerAngles.y, 1);
         Assert.True(gun.CanAttack(0));
+        // straight ahead of the hull lies within the arc too
+        gun.Rotate(0);
+        EngineLoop.Frame();
+        Assert.True(gun.CanAttack(0));
     }
 
     [Fact]
