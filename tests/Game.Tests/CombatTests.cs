@@ -375,17 +375,23 @@ public class CombatTests : GameTest
         Assert.True(top > 15);
     }
 
-    [Fact]
-    public void PathShellStretchesItsAuthoredArcToTheTarget()
+    // A PathShell asset whose authored arc is 20 long, 10 high, flown in a second.
+    static GameObject Lob()
     {
-        Boot();
         GameObject lob = Arena.Prefab("Lob", typeof(Rigidbody), typeof(DOTweenPath), typeof(PathShell));
         PathShell path = lob.GetComponent<PathShell>();
         path.Path = lob.GetComponent<DOTweenPath>();
         path.Path.wps.AddRange(new[] { Vector3.zero, new Vector3(10, 10, 0), new Vector3(20, 0, 0) });
         path.baseDistance = 20;
         path.baseDuration = 1;
-        Arena.Attack(Arena.Duel(Arena.Asset(lob)), Player);
+        return Arena.Asset(lob);
+    }
+
+    [Fact]
+    public void PathShellStretchesItsAuthoredArcToTheTarget()
+    {
+        Boot();
+        Arena.Attack(Arena.Duel(Lob()), Player);
 
         PathShell shell = Arena.Flying<PathShell>().Single();
         float top = 0;
@@ -406,13 +412,7 @@ public class CombatTests : GameTest
     public void PathShellFiredFromAHillStillLandsOnTheTarget()
     {
         Boot();
-        GameObject lob = Arena.Prefab("Lob", typeof(Rigidbody), typeof(DOTweenPath), typeof(PathShell));
-        PathShell path = lob.GetComponent<PathShell>();
-        path.Path = lob.GetComponent<DOTweenPath>();
-        path.Path.wps.AddRange(new[] { Vector3.zero, new Vector3(10, 10, 0), new Vector3(20, 0, 0) });
-        path.baseDistance = 20;
-        path.baseDuration = 1;
-        Enemy enemy = Arena.Duel(Arena.Asset(lob));
+        Enemy enemy = Arena.Duel(Lob());
         enemy.transform.position = new Vector3(0, 60, 100);
         Arena.Attack(enemy, Player);
 
